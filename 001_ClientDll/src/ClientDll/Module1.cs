@@ -1,0 +1,1341 @@
+using System;
+
+using System.Windows.Forms;
+using System.Drawing.Imaging;
+using System.Drawing.Drawing2D;
+using System.Runtime.InteropServices;
+using System.Timers;
+using System.IO.MemoryMappedFiles;
+
+namespace ClientDll
+{
+    internal partial class Module1
+    {
+        /// <summary>
+        /// Sets up the ten tool buttons, which are laid out 0x2e0 bytes apart starting at +0xc24.
+        /// Button i gets control ID 0x7d0 + i, so for example the fourth button (i = 3) is 0x7d3.
+        /// Each button gets the same style calls, the dialog font through WM_SETFONT with redraw,
+        /// and the same color for states 3 and 1.
+        /// </summary>
+        internal unsafe static void dec(CDialogToolSubject* self)
+        {
+            CFont* font;
+            CDialogToolSubject* button;
+            void* fontHandle;
+
+            font = (CFont*)((nint)self + 0x63c);
+            for (int index = 0; index < 10; index++)
+            {
+                button = (CDialogToolSubject*)((nint)self + 0xc24 + index * 0x2e0);
+                dxp((CWnd*)button, (uint)(0x7d0 + index), (CWnd*)self);
+                cnb((CButtonST*)button, 0xfea, 0);
+                cnc((CButtonST*)button, 1, 1);
+                cne((CButtonST*)button, 0, 1);
+                cnf((CButtonST*)button, 1);
+                // Here font is self plus an offset, so it is never null. The null branch is never
+                // taken.
+                if (font == null)
+                {
+                    fontHandle = null;
+                }
+                else
+                {
+                    fontHandle = *(void**)((nint)font + 4);
+                }
+                SendMessageA(*(int*)((nint)button + 0x20), 0x30, fontHandle, 1);
+                cnd((CButtonST*)button, 3, 0x666464, 1);
+                cnd((CButtonST*)button, 1, 0x666464, 1);
+            }
+            return;
+        }
+
+        internal unsafe static void dee(CDialogToolSubject* self)
+        {
+            return;
+        }
+
+        internal unsafe static void def(CDialogToolSubject* self)
+        {
+            return;
+        }
+
+        /// <summary>
+        /// A hit on the client area (HTCLIENT, 1) is reported as the caption (HTCAPTION, 2), so the
+        /// borderless dialog can be dragged from anywhere inside it. Other results pass through
+        /// unchanged.
+        /// </summary>
+        internal unsafe static int dej(CDialogToolSubject* self, CPoint point)
+        {
+            uint hitTest;
+            int result;
+
+            hitTest = (uint)dwv((CWnd*)self);
+            result = 2;
+            if (1 != hitTest)
+            {
+                result = (int)hitTest;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Writes or reads the element count first, then the element block. On load, deq is called
+        /// with the count read from the archive, before des fills the block. That ordering is what
+        /// gives des a valid pointer and count.
+        /// </summary>
+        internal unsafe static void deo(dh* self, CArchive* archive)
+        {
+            bool storing;
+            uint count;
+
+            storing = (*(int*)((nint)archive + 0x18) & 1) == 0;
+            if (storing)
+            {
+                dyu(archive, (uint)*(int*)((nint)self + 8));
+            }
+            else
+            {
+                count = dyt(archive);
+                deq(self, (int)count, -1);
+            }
+            // The pointer and count are read again after the load branch, because deq may have
+            // replaced them.
+            des(archive, *(CLASSINFO**)((nint)self + 4), *(int*)((nint)self + 8));
+            return;
+        }
+
+        /// <summary>
+        /// Serializes nCount fixed-size records of 0x14 (20) bytes each, directly as raw bytes. A
+        /// nonzero count with a null buffer throws before any I/O happens. A zero count with a null
+        /// buffer is allowed and does nothing.
+        /// </summary>
+        internal unsafe static void des(CArchive* ar, CLASSINFO* pElements, int nCount)
+        {
+            bool storing;
+            uint remaining;
+            uint chunk;
+            uint size;
+            byte* current;
+
+            if (nCount != 0 && pElements == null)
+            {
+                AfxThrowInvalidArgException();
+            }
+            // Bit 0 of the archive mode word is the load flag. Storing is when that bit is clear.
+            // This must match the test in deo so both sides agree on the direction.
+            storing = (*(int*)((nint)ar + 0x18) & 1) == 0;
+            remaining = (uint)nCount;
+            current = (byte*)pElements;
+            if (storing)
+            {
+                while (remaining > 0)
+                {
+                    // Each pass handles at most 0x6666666 records so that chunk * 0x14 cannot
+                    // overflow the 32-bit size. For example, 0x6666666 * 20 = 2147483640, just
+                    // under int.MaxValue. Larger counts simply take several passes.
+                    chunk = remaining < 0x6666666 ? remaining : 0x6666666;
+                    size = chunk * 0x14;
+                    dys(ar, (void*)current, size);
+                    remaining = remaining - chunk;
+                    current = current + size;
+                }
+            }
+            else
+            {
+                // When loading, every chunk must be read in full.
+                while (remaining > 0)
+                {
+                    chunk = remaining < 0x6666666 ? remaining : 0x6666666;
+                    size = chunk * 0x14;
+                    // A short read means the archive ended early. It raises an archive exception
+                    // (cause 3) instead of leaving the tail of the buffer unfilled.
+                    if (dyr(ar, (void*)current, size) != size)
+                    {
+                        AfxThrowArchiveException(3, 0);
+                        return;
+                    }
+                    remaining = remaining - chunk;
+                    current = current + size;
+                }
+            }
+            return;
+        }
+
+        /// <summary>
+        /// Creates the 4-byte holder for g_pMyTwoSys. Its one field is a GCHandle that starts with
+        /// a null target. Callers later cast that handle back and read its Target.
+        /// </summary>
+        internal unsafe static void det()
+        {
+            ee* instance;
+            bool constructed;
+            ee* result;
+
+            instance = (ee*)@new(4);
+            constructed = false;
+            try
+            {
+                // A failed @new leaves the global null instead of throwing.
+                if (instance != null)
+                {
+                    IntPtr handle = (IntPtr)GCHandle.Alloc(null);
+                    *(IntPtr*)instance = handle;
+                    result = instance;
+                }
+                else
+                {
+                    result = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                // The block is freed only when GCHandle.Alloc threw. After success, ownership
+                // passes to the global.
+                if (!constructed)
+                {
+                    delete((void*)instance);
+                }
+            }
+            g_pMyTwoSys = result;
+            return;
+        }
+
+        /// <summary>
+        /// Same holder pattern as det, here for g_pMyWriting. dfn dereferences this global, so it
+        /// must run first.
+        /// </summary>
+        internal unsafe static void deu()
+        {
+            ee* instance;
+            bool constructed;
+            ee* result;
+
+            instance = (ee*)@new(4);
+            constructed = false;
+            try
+            {
+                if (instance != null)
+                {
+                    IntPtr handle = (IntPtr)GCHandle.Alloc(null);
+                    *(IntPtr*)instance = handle;
+                    result = instance;
+                }
+                else
+                {
+                    result = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                {
+                    delete((void*)instance);
+                }
+            }
+            g_pMyWriting = result;
+            return;
+        }
+
+        internal unsafe static CRuntimeClass* dev()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CDialogWriting::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dfa(CDialogWriting* self, CDataExchange* pDX)
+        {
+            DDX_Control(pDX, 0xfba, (CWnd*)((nint)self + 0x35c));
+            DDX_Control(pDX, 0xfb6, (CWnd*)((nint)self + 0x63c));
+            DDX_Control(pDX, 0xfb7, (CWnd*)((nint)self + 0x91c));
+            DDX_Control(pDX, 0xfb8, (CWnd*)((nint)self + 0xbfc));
+            DDX_Control(pDX, 0xfb9, (CWnd*)((nint)self + 0xedc));
+            DDX_Control(pDX, 0xfdf, (CWnd*)((nint)self + 0x7c));
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CDialogWriting::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dfb(CDialogWriting* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dfc();
+            return messageMap;
+        }
+
+        // public: virtual struct HBRUSH__ * __thiscall CDialogWriting::OnCtlColor(class CDC *,class CWnd *,unsigned int)
+
+        internal unsafe static HBRUSH__* dfe(CDialogWriting* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+        {
+            HBRUSH__* brushHandle;
+
+            brushHandle = dxu((CWnd*)self, (CDC*)pDC, (CWnd*)pWnd, nCtlColor);
+            return brushHandle;
+        }
+
+        internal unsafe static void dfm(CDialogWriting* self)
+        {
+            return;
+        }
+
+        /// <summary>
+        /// Tool command handler. wParam 0x29/0x2a switches the spotlight mode (1 or 2), and
+        /// 0x33/0x34 switches the magnifier mode (1 or 2). Each case records the mode in the dialog
+        /// and then calls the draw tool with mode minus one. The 0x2b–0x32 values are accepted and
+        /// ignored. It always returns 1.
+        /// </summary>
+        internal unsafe static int dfn(CDialogWriting* self, uint wParam, int lParam)
+        {
+            GCHandle writingHandle;
+
+            switch (wParam)
+            {
+                case 0x29:
+                    *(int*)((nint)self + 0x11c8) = 1;
+                    // The 50 ms pause runs before the draw tool call, on the UI thread.
+                    Sleep(0x32);
+                    // The handle value is stored as a 32-bit int, so this path assumes a 32-bit
+                    // process.
+                    writingHandle = (GCHandle)new IntPtr(*(int*)g_pMyWriting);
+                    ((DrawtoolInterfacelib.DrawtoolInterface)writingHandle.Target).CreateSpotLight(0);
+                    break;
+                case 0x2a:
+                    *(int*)((nint)self + 0x11c8) = 2;
+                    Sleep(0x32);
+                    writingHandle = (GCHandle)new IntPtr(*(int*)g_pMyWriting);
+                    ((DrawtoolInterfacelib.DrawtoolInterface)writingHandle.Target).CreateSpotLight(1);
+                    break;
+                case 0x2b:
+                case 0x2c:
+                case 0x2d:
+                case 0x2e:
+                case 0x2f:
+                case 0x30:
+                case 0x31:
+                case 0x32:
+                    break;
+                case 0x33:
+                    *(int*)((nint)self + 0x11c4) = 1;
+                    Sleep(0x32);
+                    writingHandle = (GCHandle)new IntPtr(*(int*)g_pMyWriting);
+                    ((DrawtoolInterfacelib.DrawtoolInterface)writingHandle.Target).CreateMagnifier(0);
+                    break;
+                case 0x34:
+                    *(int*)((nint)self + 0x11c4) = 2;
+                    Sleep(0x32);
+                    writingHandle = (GCHandle)new IntPtr(*(int*)g_pMyWriting);
+                    ((DrawtoolInterfacelib.DrawtoolInterface)writingHandle.Target).CreateMagnifier(1);
+                    break;
+            }
+            return 1;
+        }
+
+        // protected: virtual void __thiscall CDialogWriting::OnClose(void)
+
+        internal unsafe static void dfp(CDialogWriting* self)
+        {
+            PostMessageA(*(int*)((nint)self + 0x11bc), 0xcce, (uint)(*(int*)((nint)self + 0x11dc)), 0);
+            ebt((CDialog*)self);
+            Sleep(200);
+            PostMessageA(*(int*)((nint)self + 0x20), 0xcfd, 0, 0);
+            return;
+        }
+
+        internal unsafe static CRuntimeClass* dfr()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CDialogWritingBk::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dfw(CDialogWritingBk* self, CDataExchange* pDX)
+        {
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CDialogWritingBk::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dfx(CDialogWritingBk* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dfy();
+            return messageMap;
+        }
+
+        // public: virtual int __thiscall CDialogWritingBk::OnNcHitTest(class CPoint)
+
+        internal unsafe static int dgb(CDialogWritingBk* self, CPoint point)
+        {
+            uint hitTest;
+            int result;
+
+            hitTest = (uint)dwv((CWnd*)self);
+            result = 2;
+            if (1 != hitTest)
+            {
+                result = (int)hitTest;
+            }
+            return result;
+        }
+
+        // protected: void __thiscall CDialogWritingBk::OnSize(unsigned int,int,int)
+
+        internal unsafe static void dgd(CDialogWritingBk* self, uint nType, int cx, int cy)
+        {
+            dwv((CWnd*)self);
+            return;
+        }
+
+        internal unsafe static void dge(CDialogWritingBk* self, CWnd* pOldWnd)
+        {
+            eaz((CWnd*)self, (CWnd*)pOldWnd);
+            dxf(*(int*)((nint)self + 0x74));
+            return;
+        }
+
+        /// <summary>
+        /// wParam 1 calls dwx with 1 and wParam 0 calls dwx with 0. Each is followed by a full
+        /// redraw: invalidate, erase and all children. Any other wParam is ignored.
+        /// </summary>
+        internal unsafe static int dgh(CDialogWritingBk* self, uint wParam, int lParam)
+        {
+            if (wParam == 1)
+            {
+                dwx((CWnd*)self, 1);
+                RedrawWindow(*(int*)((nint)self + 0x20), 0, 0, 0x105);
+            }
+            else
+            {
+                if (wParam == 0)
+                {
+                    dwx((CWnd*)self, 0);
+                    RedrawWindow(*(int*)((nint)self + 0x20), 0, 0, 0x105);
+                }
+            }
+            return 1;
+        }
+
+        internal unsafe static CRuntimeClass* dgl()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        internal unsafe static void dgp(CExplorer1_pen* self)
+        {
+            dxx((CWnd*)self);
+            return;
+        }
+
+        // public: void __thiscall CDialogXuekeDlg::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dgs(CDialogXuekeDlg* self, CDataExchange* pDX)
+        {
+            DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
+            DDX_Control(pDX, 0xfe0, (CWnd*)((nint)self + 0x3d4));
+            DDX_Control(pDX, 1, (CWnd*)((nint)self + 0xec));
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CDialogXuekeDlg::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dgt(CDialogXuekeDlg* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dgu();
+            return messageMap;
+        }
+
+        // public: virtual int __thiscall CDialogXuekeDlg::OnNcHitTest(class CPoint)
+
+        internal unsafe static int dhb(CDialogXuekeDlg* self, CPoint point)
+        {
+            uint hitTest;
+            int result;
+
+            hitTest = (uint)dwv((CWnd*)self);
+            result = 2;
+            if (1 != hitTest)
+            {
+                result = (int)hitTest;
+            }
+            return result;
+        }
+
+        // public: virtual int __thiscall CDialogXuekeDlg::PreTranslateMessage(struct tagMSG *)
+
+        internal unsafe static int dhd(CDialogXuekeDlg* self, tagMSG* pMsg)
+        {
+            uint message;
+            int result;
+
+            message = *(uint*)((nint)pMsg + 4);
+            if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0x1b))
+            {
+                result = 1;
+            }
+            else
+            {
+                if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0x20))
+                {
+                    result = 1;
+                }
+                else
+                {
+                    if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0xd))
+                    {
+                        result = 1;
+                    }
+                    else
+                    {
+                        result = dwo((CDialog*)self, pMsg);
+                    }
+                }
+            }
+            return result;
+        }
+
+        internal unsafe static CRuntimeClass* dhe()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CDisplayWnd::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dhj(CDisplayWnd* self, CDataExchange* pDX)
+        {
+            DDX_Control(pDX, 0x274e, (CWnd*)((nint)self + 0x8c));
+            DDX_Control(pDX, 0x1004, (CWnd*)((nint)self + 0x100));
+            DDX_Control(pDX, 0x1005, (CWnd*)((nint)self + 0x214));
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CDisplayWnd::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dhk(CDisplayWnd* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dhl();
+            return messageMap;
+        }
+
+        /// <summary>
+        /// When it gains focus, the window records itself as g_hDisplayWnd, sets its focus flag and
+        /// repaints. It then posts 0x7e8 to the parent's wrapper window. Both the parent and its
+        /// CWnd wrapper must exist.
+        /// </summary>
+        internal unsafe static void dhn(CDisplayWnd* self, CWnd* pOldWnd)
+        {
+            eaz((CWnd*)self, (CWnd*)pOldWnd);
+            g_hDisplayWnd = self;
+            *(int*)((nint)self + 0x74) = 1;
+            InvalidateRect(*(int*)((nint)self + 0x20), 0, 1);
+            PostMessageA(*(int*)((nint)dxc(GetParent(*(int*)((nint)self + 0x20))) + 0x20), 0x7e8, 0, 0);
+            return;
+        }
+
+        // protected: void __thiscall CDisplayWnd::OnKillFocus(class CWnd *)
+
+        internal unsafe static void dho(CDisplayWnd* self, CWnd* pNewWnd)
+        {
+            dwv((CWnd*)self);
+            *(int*)((nint)self + 0x74) = 0;
+            InvalidateRect(*(int*)((nint)self + 0x20), 0, 1);
+            return;
+        }
+
+        // protected: void __thiscall CDisplayWnd::OnLButtonDown(unsigned int,class CPoint)
+
+        internal unsafe static void dhq(CDisplayWnd* self, uint nFlags, CPoint point)
+        {
+            dwv((CWnd*)self);
+            return;
+        }
+
+        // public: virtual int __thiscall CDisplayWnd::PreTranslateMessage(struct tagMSG *)
+
+        internal unsafe static int dhr(CDisplayWnd* self, tagMSG* pMsg)
+        {
+            uint key;
+            int result;
+
+            key = *(uint*)((nint)pMsg + 8);
+            if (key == 0x1b)
+            {
+                result = 1;
+            }
+            else
+            {
+                if (key == 0xd)
+                {
+                    result = 1;
+                }
+                else
+                {
+                    result = dwo((CDialog*)self, pMsg);
+                }
+            }
+            return result;
+        }
+
+        // protected: void __thiscall CDisplayWnd::OnMouseMove(unsigned int,class CPoint)
+
+        internal unsafe static void dht(CDisplayWnd* self, uint nFlags, CPoint point)
+        {
+            dwv((CWnd*)self);
+            return;
+        }
+
+        internal unsafe static void dhw(CDisplayWnd* self)
+        {
+            ebw((CWnd*)self);
+            return;
+        }
+
+        // public: __thiscall _bstr_t::_bstr_t(char *)
+
+        internal unsafe static _bstr_t* dhy(_bstr_t* self, char* text)
+        {
+            // HRESULT for out of memory, raised through _com_issue_error.
+            const int E_OUTOFMEMORY = unchecked((int)0x8007000E);
+            _bstr_t.Data_t* data;
+            bool constructed;
+            _bstr_t.Data_t* result;
+            char* copy;
+
+            data = (_bstr_t.Data_t*)@new(0xc);
+            constructed = false;
+            try
+            {
+                if (data != null)
+                {
+                    *(int*)((nint)data + 4) = 0;
+                    *(int*)((nint)data + 8) = 1;
+                    // A null text gives a null copy without an error. Only a null result from a
+                    // non-null input counts as out of memory.
+                    copy = SysAllocString(text);
+                    *(char**)data = copy;
+                    if ((copy == null) && (text != null))
+                    {
+                        _com_issue_error(E_OUTOFMEMORY);
+                    }
+                    result = data;
+                }
+                else
+                {
+                    result = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                // If anything threw before the object was finished, the raw block is freed here so
+                // it does not leak.
+                if (!constructed)
+                {
+                    delete((void*)data);
+                }
+            }
+            *(_bstr_t.Data_t**)self = result;
+            // A failed @new is reported only after self has been set to null. The wrapper is then
+            // left holding no data instead of a dangling pointer.
+            if (result == null)
+            {
+                _com_issue_error(E_OUTOFMEMORY);
+            }
+            return self;
+        }
+
+        // public: __thiscall _bstr_t::~_bstr_t(void)
+
+        internal unsafe static void dhz(_bstr_t* self)
+        {
+            _bstr_t.Data_t* data;
+
+            data = *(_bstr_t.Data_t**)self;
+            if (data != null)
+            {
+                dia(data);
+                *(int*)self = 0;
+            }
+            return;
+        }
+
+        // protected: long __thiscall _bstr_t::Data_t::Release(void)
+
+        internal unsafe static uint dia(_bstr_t.Data_t* self)
+        {
+            uint references;
+            uint wideString;
+            uint narrowString;
+
+            references = (uint)InterlockedDecrement((int*)((nint)self + 8));
+            // The null check comes after the decrement has already used self, so it never guards
+            // that access.
+            if ((references == 0) && (self != null))
+            {
+                wideString = (uint)(*(int*)self);
+                if (wideString != 0)
+                {
+                    SysFreeString(wideString);
+                }
+                narrowString = (uint)(*(int*)((nint)self + 4));
+                if (narrowString != 0)
+                {
+                    dyg(narrowString);
+                }
+                delete((void*)self);
+            }
+            return references;
+        }
+
+        internal unsafe static CRuntimeClass* did()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CDlgPlayback::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dii(CDlgPlayback* self, CDataExchange* pDX)
+        {
+            DDX_Control(pDX, 0x1000, (CWnd*)((nint)self + 0xab8));
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CDlgPlayback::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dij(CDlgPlayback* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dik();
+            return messageMap;
+        }
+
+        // public: void __thiscall CDlgPlayback::OnSize(unsigned int,int,int)
+
+        internal unsafe static void dio(CDlgPlayback* self, uint nType, int cx, int cy)
+        {
+            dwv((CWnd*)self);
+            return;
+        }
+
+        // public: virtual struct HBRUSH__ * __thiscall CDlgPlayback::OnCtlColor(class CDC *,class CWnd *,unsigned int)
+
+        internal unsafe static HBRUSH__* div(CDlgPlayback* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+        {
+            HBRUSH__* brushHandle;
+            CBrush* brush;
+
+            dxu((CWnd*)self, (CDC*)pDC, (CWnd*)pWnd, nCtlColor);
+            brush = (CBrush*)((nint)self + 0xbc0);
+            if (brush == null)
+            {
+                brushHandle = null;
+            }
+            else
+            {
+                brushHandle = *(HBRUSH__**)((nint)brush + 4);
+            }
+            return brushHandle;
+        }
+
+        internal unsafe static CRuntimeClass* diy()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyi();
+            return runtimeClass;
+        }
+
+        internal unsafe static void djd(CExplorer1* self)
+        {
+            dxx((CWnd*)self);
+            return;
+        }
+
+        internal unsafe static CRuntimeClass* dje()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyi();
+            return runtimeClass;
+        }
+
+        internal unsafe static CRuntimeClass* djh()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyi();
+            return runtimeClass;
+        }
+
+        internal unsafe static CRuntimeClass* djj()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CFrameDlg::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void djo(CFrameDlg* self, CDataExchange* pDX)
+        {
+            DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
+            DDX_Control(pDX, 1, (CWnd*)((nint)self + 0x10c));
+            DDX_Control(pDX, 0x3fd, (CWnd*)((nint)self + 0x3ec));
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CFrameDlg::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* djp(CFrameDlg* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = djq();
+            return messageMap;
+        }
+
+        internal unsafe static int djr(CFrameDlg* self, uint wparam, int lparam)
+        {
+            dwx((CWnd*)self, 1);
+            return 1;
+        }
+
+        // public: virtual int __thiscall CFrameDlg::OnNcHitTest(class CPoint)
+
+        internal unsafe static int djw(CFrameDlg* self, CPoint point)
+        {
+            uint hitTest;
+            int result;
+
+            hitTest = (uint)dwv((CWnd*)self);
+            result = 2;
+            if (1 != hitTest)
+            {
+                result = (int)hitTest;
+            }
+            return result;
+        }
+
+        // public: virtual int __thiscall CFrameDlg::PreTranslateMessage(struct tagMSG *)
+
+        internal unsafe static int dkh(CFrameDlg* self, tagMSG* pMsg)
+        {
+            uint message;
+            int result;
+
+            message = *(uint*)((nint)pMsg + 4);
+            if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0x1b))
+            {
+                result = 1;
+            }
+            else
+            {
+                if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0x20))
+                {
+                    result = 1;
+                }
+                else
+                {
+                    if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0xd))
+                    {
+                        result = 1;
+                    }
+                    else
+                    {
+                        result = dwo((CDialog*)self, pMsg);
+                    }
+                }
+            }
+            return result;
+        }
+
+        internal unsafe static void dki(CFrameDlg* self)
+        {
+            eck((CWnd*)self);
+            return;
+        }
+
+        /// <summary>
+        /// Clears WS_HSCROLL and WS_VSCROLL from the create style before the window is created, so
+        /// the frame never gets scroll bars.
+        /// </summary>
+        internal unsafe static int dkj(CFrameDlg* self, tagCREATESTRUCTA* cs)
+        {
+            int result;
+
+            *(int*)((nint)cs + 0x20) = *(int*)((nint)cs + 0x20) & ~0x300000;
+            result = ecj((CWnd*)self, cs);
+            return result;
+        }
+
+        // long __cdecl time(long *)
+
+        internal unsafe static long dkl(long* _Time)
+        {
+            // Wraps the 64-bit time call. The result is returned as long, which is 64 bits in C#,
+            // so nothing is truncated here.
+            long time;
+
+            time = (long)_time64(_Time);
+            return time;
+        }
+
+        // unsigned long __cdecl GetPrivateProfileString(char const *,char const *,char const *,char *,unsigned long,char const *)
+
+        internal unsafe static uint GetPrivateProfileString(sbyte* lpAppName, sbyte* lpKeyName, sbyte* lpDefault, sbyte* lpReturnedString, uint nSize, sbyte* lpFileName)
+        {
+            uint length;
+
+            length = GetPrivateProfileStringA((sbyte*)lpAppName, (sbyte*)lpKeyName, (sbyte*)lpDefault, (sbyte*)lpReturnedString, nSize, (sbyte*)lpFileName);
+            return length;
+        }
+
+        /// <summary>
+        /// Same holder pattern, for g_pMymainpen. dnf dereferences this global.
+        /// </summary>
+        internal unsafe static void dkz()
+        {
+            ee* instance;
+            bool constructed;
+            ee* result;
+
+            instance = (ee*)@new(4);
+            constructed = false;
+            try
+            {
+                if (instance != null)
+                {
+                    IntPtr handle = (IntPtr)GCHandle.Alloc(null);
+                    *(IntPtr*)instance = handle;
+                    result = instance;
+                }
+                else
+                {
+                    result = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                {
+                    delete((void*)instance);
+                }
+            }
+            g_pMymainpen = result;
+            return;
+        }
+
+        internal unsafe static CRuntimeClass* dlc()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CMainDlg::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dlh(CMainDlg* self, CDataExchange* pDX)
+        {
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CMainDlg::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dli(CMainDlg* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dlj();
+            return messageMap;
+        }
+
+        // int __cdecl senddata(unsigned int,char const *)
+
+        internal unsafe static int senddata(uint socket, sbyte* data)
+        {
+            // The socket is given the bytes up to, but not including, the terminating zero.
+            int sent;
+            sbyte* end;
+            sbyte* length;
+
+            end = data;
+
+            // An empty string leaves end equal to data, so send is called with length 0.
+            if (*data != 0)
+            {
+                do
+                {
+                    end = end + 1;
+                } while (*end != 0);
+            }
+            length = (sbyte*)((nint)end - (nint)data);
+            sent = send(socket, data, length, 0);
+            return sent;
+        }
+
+        // protected: void __thiscall CMainDlg::OnTimer(unsigned int)
+
+        internal unsafe static void dnb(CMainDlg* self, uint nIDEvent)
+        {
+            dwv((CWnd*)self);
+            return;
+        }
+
+        /// <summary>
+        /// Eraser command handler. It does nothing while g_bshowPen is 0. Otherwise 0x1f and 0x20
+        /// select eraser 1 or 2, and 0x21 erases the page. The chosen mode 1–3 is recorded at
+        /// +0x124 after each call.
+        /// </summary>
+        internal unsafe static int dnf(CMainDlg* self, uint wParam, int lParam)
+        {
+            GCHandle penHandle;
+
+            if (g_bshowPen == 0)
+            {
+                return 1;
+            }
+            switch (wParam)
+            {
+                case 0x1f:
+                    Sleep(10);
+                    penHandle = (GCHandle)new IntPtr(*(int*)g_pMymainpen);
+                    ((DrawtoolInterfacelib.DrawtoolInterface)penHandle.Target).CreatEraser(1);
+                    *(int*)((nint)self + 0x124) = 1;
+                    break;
+                case 0x20:
+                    Sleep(10);
+                    penHandle = (GCHandle)new IntPtr(*(int*)g_pMymainpen);
+                    ((DrawtoolInterfacelib.DrawtoolInterface)penHandle.Target).CreatEraser(2);
+                    *(int*)((nint)self + 0x124) = 2;
+                    break;
+                case 0x21:
+                    Sleep(10);
+                    penHandle = (GCHandle)new IntPtr(*(int*)g_pMymainpen);
+                    ((DrawtoolInterfacelib.DrawtoolInterface)penHandle.Target).EraserPage(1);
+                    *(int*)((nint)self + 0x124) = 3;
+                    break;
+            }
+            return 1;
+        }
+
+        // public: virtual int __thiscall CMainDlg::PreTranslateMessage(struct tagMSG *)
+
+        internal unsafe static int doa(CMainDlg* self, tagMSG* pMsg)
+        {
+            uint message;
+            int result;
+
+            message = *(uint*)((nint)pMsg + 4);
+            if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0x1b))
+            {
+                result = 1;
+            }
+            else
+            {
+                if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0x20))
+                {
+                    result = 1;
+                }
+                else
+                {
+                    if ((message == 0x100) && (*(int*)((nint)pMsg + 8) == 0xd))
+                    {
+                        result = 1;
+                    }
+                    else
+                    {
+                        if ((message == 0x104) && (*(int*)((nint)pMsg + 8) == 0x73))
+                        {
+                            result = 1;
+                        }
+                        else
+                        {
+                            result = dwo((CDialog*)self, pMsg);
+                        }
+                    }
+                }
+            }
+            return result;
+        }
+
+        // int __cdecl MessageBox(struct HWND__ *,char const *,char const *,unsigned int)
+
+        internal unsafe static int MessageBox(HWND__* hWnd, sbyte* lpText, sbyte* lpCaption, uint uType)
+        {
+            int result;
+
+            result = MessageBoxA((HWND__*)hWnd, (sbyte*)lpText, (sbyte*)lpCaption, uType);
+            return result;
+        }
+
+        internal unsafe static CRuntimeClass* doc()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyi();
+            return runtimeClass;
+        }
+
+        internal unsafe static CRuntimeClass* dof()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CPlayDialog::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dok(CPlayDialog* self, CDataExchange* pDX)
+        {
+            DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CPlayDialog::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dol(CPlayDialog* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dom();
+            return messageMap;
+        }
+
+        /// <summary>
+        /// Fills the whole primary screen (SM_CXSCREEN by SM_CYSCREEN). The child at +0x74 is
+        /// placed 3 pixels to the left so that its left edge is off screen. The state is then set
+        /// to 2.
+        /// </summary>
+        internal unsafe static void doq(CPlayDialog* self)
+        {
+            int screenWidth;
+            int screenHeight;
+            int window;
+
+            screenWidth = GetSystemMetrics(0);
+            screenHeight = GetSystemMetrics(1);
+            // A null self is mapped to window 0 here. The next line still offsets self, so that
+            // case is not fully handled.
+            if (self == null)
+            {
+                window = 0;
+            }
+            else
+            {
+                window = *(int*)((nint)self + 0x20);
+            }
+            MoveWindow(window, 0, 0, screenWidth, screenHeight, 1);
+            dxn((CWnd*)((nint)self + 0x74), -3, 0, screenWidth, screenHeight, 1);
+            *(int*)((nint)self + 0xf8) = 2;
+            dwx((CWnd*)self, 0);
+            return;
+        }
+
+        // protected: void __thiscall CPlayDialog::OnClose(void)
+
+        internal unsafe static void dou(CPlayDialog* self)
+        {
+            *(int*)((nint)self + 0xf8) = 1;
+            UnregisterHotKey(*(int*)((nint)self + 0x20), 0x5006);
+            UnregisterHotKey(*(int*)((nint)self + 0x20), 0x5030);
+            *(sbyte*)((nint)dxc(GetParent(*(int*)((nint)self + 0x20))) + 0x440) = 0;
+            *(sbyte*)((nint)self + 0xf4) = 0;
+            ebb((CDialog*)self);
+            return;
+        }
+
+        // protected: void __thiscall CPlayDialog::OnTimer(unsigned int)
+
+        internal unsafe static void dow(CPlayDialog* self, uint nIDEvent)
+        {
+            // Only timer 1 drives dov. All timer IDs then reach dwv.
+            if (nIDEvent == 1)
+            {
+                dov(self);
+            }
+            dwv((CWnd*)self);
+            return;
+        }
+
+        // protected: virtual struct HBRUSH__ * __thiscall CPlayDialog::OnCtlColor(class CDC *,class CWnd *,unsigned int)
+
+        internal unsafe static HBRUSH__* doy(CPlayDialog* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+        {
+            HBRUSH__* brushHandle;
+            CBrush* brush;
+
+            dxu((CWnd*)self, (CDC*)pDC, (CWnd*)pWnd, nCtlColor);
+            brush = (CBrush*)((nint)self + 0xec);
+            if (brush == null)
+            {
+                brushHandle = null;
+            }
+            else
+            {
+                brushHandle = *(HBRUSH__**)((nint)brush + 4);
+            }
+            return brushHandle;
+        }
+
+        /// <summary>
+        /// Clears the variant in place, freeing any string or interface it holds.
+        /// </summary>
+        internal unsafe static void dpe(ATL.CComVariant* self)
+        {
+            VariantClear((tagVARIANT*)self);
+            return;
+        }
+
+        /// <summary>
+        /// Same holder pattern, for g_pMyPrintsave.
+        /// </summary>
+        internal unsafe static void dpf()
+        {
+            ee* instance;
+            bool constructed;
+            ee* result;
+
+            instance = (ee*)@new(4);
+            constructed = false;
+            try
+            {
+                if (instance != null)
+                {
+                    IntPtr handle = (IntPtr)GCHandle.Alloc(null);
+                    *(IntPtr*)instance = handle;
+                    result = instance;
+                }
+                else
+                {
+                    result = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                {
+                    delete((void*)instance);
+                }
+            }
+            g_pMyPrintsave = result;
+            return;
+        }
+
+        internal unsafe static CRuntimeClass* dpg()
+        {
+            CRuntimeClass* runtimeClass;
+
+            runtimeClass = dyb();
+            return runtimeClass;
+        }
+
+        // public: void __thiscall CPrintSendDlg::DoDataExchange(class CDataExchange *)
+
+        internal unsafe static void dpl(CPrintSendDlg* self, CDataExchange* pDX)
+        {
+            DDX_Control(pDX, 0x1001, (CWnd*)((nint)self + 0x90));
+            DDX_Control(pDX, 0x1013, (CWnd*)((nint)self + 0x104));
+            DDX_Control(pDX, 0x1014, (CWnd*)((nint)self + 0x3e4));
+            DDX_Control(pDX, 0x1015, (CWnd*)((nint)self + 0x6c4));
+            DDX_Control(pDX, 0x1016, (CWnd*)((nint)self + 0x9a4));
+            DDX_Control(pDX, 0x1017, (CWnd*)((nint)self + 0xc84));
+            DDX_Control(pDX, 0x1018, (CWnd*)((nint)self + 0xf64));
+            DDX_Control(pDX, 0x101c, (CWnd*)((nint)self + 0x124c));
+            return;
+        }
+
+        // protected: virtual struct AFX_MSGMAP * __thiscall CPrintSendDlg::GetMessageMap(void)
+
+        internal unsafe static AFX_MSGMAP* dpm(CPrintSendDlg* self)
+        {
+            AFX_MSGMAP* messageMap;
+
+            messageMap = dpn();
+            return messageMap;
+        }
+
+        internal unsafe static void dpp(CPrintSendDlg* self)
+        {
+            return;
+        }
+
+        /// <summary>
+        /// Each mode button posts 0xcd2 with 0 to the target window, waits 200 ms, and then posts
+        /// the mode (1–5). The mode is then stored at +0xfc. The 0 message must go first, and the
+        /// pause keeps the two messages apart.
+        /// </summary>
+        internal unsafe static void dpq(CPrintSendDlg* self)
+        {
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
+            Sleep(200);
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 1, 0);
+            *(int*)((nint)self + 0xfc) = 1;
+            return;
+        }
+
+        internal unsafe static void dpr(CPrintSendDlg* self)
+        {
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
+            Sleep(200);
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 2, 0);
+            *(int*)((nint)self + 0xfc) = 2;
+            return;
+        }
+
+        internal unsafe static void dps(CPrintSendDlg* self)
+        {
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
+            Sleep(200);
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 3, 0);
+            *(int*)((nint)self + 0xfc) = 3;
+            return;
+        }
+
+        internal unsafe static void dpt(CPrintSendDlg* self)
+        {
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
+            Sleep(200);
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 4, 0);
+            *(int*)((nint)self + 0xfc) = 4;
+            return;
+        }
+
+        internal unsafe static void dpu(CPrintSendDlg* self)
+        {
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
+            Sleep(200);
+            PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 5, 0);
+            *(int*)((nint)self + 0xfc) = 5;
+            return;
+        }
+
+    }
+}

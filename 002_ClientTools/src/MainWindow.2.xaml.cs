@@ -15,7 +15,7 @@ namespace ClientTools
     /// <summary>
     /// MainWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class MainWindow : Window
+    public partial class MainWindow2 : Window
     {
         /// <summary>
         /// Last login flag applied to the icons: 1 when logged in, 0 otherwise. It is read by the
@@ -32,7 +32,7 @@ namespace ClientTools
         private IntPtr thishandle;
         object thisLock = new System.Object();
 
-        public MainWindow()
+        public MainWindow2()
         {
             try
             {

@@ -1184,8 +1184,8 @@ namespace ClientTools
         }
 
         /// <summary>
-        /// Polls once a second until the constructor sets isInit. When the Seconds part of the
-        /// elapsed time passes 30, it starts the client executable from the base directory.
+        /// Polls once a second until the constructor sets isInit. Once more than 30 seconds have
+        /// passed, it starts the client executable from the base directory.
         /// </summary>
         void Timetick()
         {
@@ -1195,7 +1195,7 @@ namespace ClientTools
                 Thread.Sleep(1000);
                 DateTime endtime = System.DateTime.Now;
                 TimeSpan ts = endtime - starttime;
-                if (ts.Seconds > 30)
+                if (ts.TotalSeconds > 30)
                 {
                     //重启登录器
                     try

@@ -43,7 +43,25 @@ public class SetWhiteListTests : IDisposable
     }
 
     [Fact]
-    public void getWhiteList_calls_netsh_only_when_addresses_were_kept()
+    public void getWhiteList_reads_the_paper_pen_flag_that_ClientInfo_has_at_the_login()
+    {
+        File.WriteAllText(ClientInfo, "<root><zbkt>0</zbkt></root>");
+        SetWhiteList sw = new SetWhiteList();
+        sw.getBeforeWhiteList();
+        int type = -1;
+        sw.ChangeButtonStateEvent += (sender, e) => type = e.Type;
+        sw.EntryFun();
+        Assert.Equal(0, type);
+
+        File.WriteAllText(ClientInfo, "<root><zbkt>1</zbkt></root>");
+        sw.getWhiteList();
+
+        Assert.Equal(1, type);
+        Assert.True(SetWhiteList.iszbkt);
+    }
+
+    [Fact]
+    public void getWhiteList_calls_netsh_only_when_ClientInfo_lists_addresses()
     {
         // netsh is not on this machine, so each call shows as a logged failure to start it.
         Func<int> netshFailures = () => Regex.Matches(CommonTests.TodaysLog(), "netsh").Count;

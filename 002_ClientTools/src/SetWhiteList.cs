@@ -44,10 +44,14 @@ namespace ClientTools
         }
 
         /// <summary>
-        /// Opens the kept addresses in the firewall, replacing the rule of an earlier login.
+        /// On a login code: reads ClientInfo.xml again (the addresses and the paper-pen flag, whose
+        /// event is raised), then opens the addresses in the firewall, replacing the rule of an
+        /// earlier login.
         /// </summary>
         public void getWhiteList()
         {
+            getBeforeWhiteList();
+            EntryFun();
             if (addresses.Length == 0)
             {
                 return;

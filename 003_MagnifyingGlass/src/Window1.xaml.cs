@@ -25,6 +25,8 @@ namespace MagnifyingGlass
         static System.Drawing.Size DevSize = Common.GetDeviceCaps();
         Common.DPI dpi = Common.GetDevDPI();
         static System.Windows.Size ScreenSize = new Size(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        static extern bool DeleteObject(IntPtr hObject);
         #region 생성자
         /// <summary>
         /// Any failure during setup is logged and the window still opens, possibly without the lens
@@ -61,10 +63,10 @@ namespace MagnifyingGlass
                 this.Width = ScreenSize.Width / ((dpi.dpiw) / 96f);
                 this.Height = ScreenSize.Height / ((dpi.dpih) / 96f);
                 System.Windows.Point pos = new Point(0, 0);
-                // Control.MousePosition is in screen pixels and is used directly as a canvas
-                // coordinate.
-                pos.X = System.Windows.Forms.Control.MousePosition.X;
-                pos.Y = System.Windows.Forms.Control.MousePosition.Y; //마우스 포인트
+                // Control.MousePosition is in screen pixels, so it is divided by the DPI scale like
+                // the sizes above to give a canvas coordinate.
+                pos.X = System.Windows.Forms.Control.MousePosition.X / ((dpi.dpiw) / 96f);
+                pos.Y = System.Windows.Forms.Control.MousePosition.Y / ((dpi.dpih) / 96f); //마우스 포인트
                 Canvas.SetLeft(magnifierCanvas, pos.X - magnifierEllipse.Width / 2);
                 Canvas.SetTop(magnifierCanvas, pos.Y - magnifierEllipse.Height / 2);
 
@@ -96,8 +98,8 @@ namespace MagnifyingGlass
                 }
 
 
-                pos.X = System.Windows.Forms.Control.MousePosition.X;
-                pos.Y = System.Windows.Forms.Control.MousePosition.Y; //마우스 포인트
+                pos.X = System.Windows.Forms.Control.MousePosition.X / ((dpi.dpiw) / 96f);
+                pos.Y = System.Windows.Forms.Control.MousePosition.Y / ((dpi.dpih) / 96f); //마우스 포인트
                 double half = magnifierEllipse.Width / 2;
                 // The close button sits just right of the lens and 15 below its centre.
                 Canvas.SetLeft(Image_1, pos.X + half);
@@ -140,8 +142,16 @@ namespace MagnifyingGlass
                 using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(screenShot))
                 {
                     g.CopyFromScreen(0, 0, 0, 0, screenShot.Size);
-                    return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(screenShot.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty,
-                                                                                System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    IntPtr hBitmap = screenShot.GetHbitmap();
+                    try
+                    {
+                        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
+                                                                                    System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
                 }
             }
         }
@@ -156,8 +166,16 @@ namespace MagnifyingGlass
                 using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(screenShot))
                 {
                     g.CopyFromScreen(left, top, 0, 0, screenShot.Size);
-                    return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(screenShot.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty,
-                                                                                System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    IntPtr hBitmap = screenShot.GetHbitmap();
+                    try
+                    {
+                        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
+                                                                                    System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
                 }
             }
         }
@@ -178,13 +196,15 @@ namespace MagnifyingGlass
                 Rect rec = vb.Viewbox;
 
                 double d;
-                // Non-numeric text is ignored. A number sets both Viewbox sides, so a smaller
-                // value magnifies more.
-                if (!double.TryParse(txtTargetSize.Text, out d))
+                // Non-numeric text and sizes of 0 or less are ignored. A number sets both Viewbox
+                // sides around the same centre, so a smaller value magnifies more.
+                if (!double.TryParse(txtTargetSize.Text, out d) || d <= 0)
                 {
                     return;
                 }
 
+                rec.X = rec.X + (rec.Width - d) / 2;
+                rec.Y = rec.Y + (rec.Height - d) / 2;
                 rec.Width = d;
                 rec.Height = d;
                 vb.Viewbox = rec;

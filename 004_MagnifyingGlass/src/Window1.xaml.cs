@@ -31,6 +31,8 @@ namespace MagnifyingGlass
 
         private static System.Drawing.Size DevSize;
         private static System.Windows.Size ScreenSize;
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         static Window1()
         {
@@ -71,8 +73,9 @@ namespace MagnifyingGlass
                 this.Width = ScreenSize.Width / ((float)dpi.dpiw / (float)96.0);
                 this.Height = ScreenSize.Height / ((float)dpi.dpih / (float)96.0);
                 Point pt = new Point();
-                pt.X = System.Windows.Forms.Control.MousePosition.X;
-                pt.Y = System.Windows.Forms.Control.MousePosition.Y;
+                // The cursor position is in pixels, so it is divided by the same scale as the sizes.
+                pt.X = System.Windows.Forms.Control.MousePosition.X / ((float)dpi.dpiw / (float)96.0);
+                pt.Y = System.Windows.Forms.Control.MousePosition.Y / ((float)dpi.dpih / (float)96.0);
                 Canvas.SetLeft(magnifierCanvas, pt.X - magnifierEllipse.Width / 2);
                 Canvas.SetTop(magnifierCanvas, pt.Y - magnifierEllipse.Height / 2);
                 vb = magnifierEllipse.Fill as VisualBrush;
@@ -131,8 +134,16 @@ namespace MagnifyingGlass
                 {
                     screenGraph.CopyFromScreen(0, 0, 0, 0, bmp.Size);
                     // Int32Rect.Empty converts the whole bitmap.
-                    var bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                    return bmpSrc;
+                    IntPtr hBitmap = bmp.GetHbitmap();
+                    try
+                    {
+                        var bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        return bmpSrc;
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
                 }
             }
         }
@@ -147,8 +158,16 @@ namespace MagnifyingGlass
                 using (System.Drawing.Graphics screenGraph = System.Drawing.Graphics.FromImage(bmp))
                 {
                     screenGraph.CopyFromScreen(left, top, 0, 0, bmp.Size);
-                    var bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                    return bmpSrc;
+                    IntPtr hBitmap = bmp.GetHbitmap();
+                    try
+                    {
+                        var bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        return bmpSrc;
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
                 }
             }
         }
@@ -164,10 +183,13 @@ namespace MagnifyingGlass
             {
                 Rect r = vb.Viewbox;
                 double value;
-                // Non-numeric text leaves the viewbox unchanged. A smaller value gives stronger
-                // magnification, since a smaller area fills the same ellipse.
-                if (!double.TryParse(txtTargetSize.Text, out value))
+                // Non-numeric or negative text leaves the viewbox unchanged. A smaller value gives
+                // stronger magnification, since a smaller area fills the same ellipse; the viewbox
+                // keeps its centre.
+                if (!double.TryParse(txtTargetSize.Text, out value) || value < 0)
                     return;
+                r.X = r.X + (r.Width - value) / 2;
+                r.Y = r.Y + (r.Height - value) / 2;
                 r.Width = value;
                 r.Height = value;
                 vb.Viewbox = r;

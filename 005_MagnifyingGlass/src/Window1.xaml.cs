@@ -25,6 +25,8 @@ private bool g_bmouseDownFlag;
 Common errcom = new Common();
 string img_name = string.Empty;
 private Common.DPI dpi = Common.GetDevDPI();
+[System.Runtime.InteropServices.DllImport("gdi32.dll")]
+private static extern bool DeleteObject(IntPtr hObject);
 static Window1()
 {
 		DevSize = Common.GetDeviceCaps();
@@ -76,8 +78,9 @@ public Window1()
 						this.Height = ScreenSize.Height / (dpi.dpih / 96f);
 
 		Point pt = new Point();
-						pt.X = System.Windows.Forms.Control.MousePosition.X;
-						pt.Y = System.Windows.Forms.Control.MousePosition.Y;
+						// The cursor position is in pixels, so it takes the same division as the sizes.
+						pt.X = System.Windows.Forms.Control.MousePosition.X / (dpi.dpiw / 96f);
+						pt.Y = System.Windows.Forms.Control.MousePosition.Y / (dpi.dpih / 96f);
 		
 						 // Centres the 200 by 200 bright rectangle on the cursor.
 						 Canvas.SetLeft(magnifierCanvas, pt.X - magnifierEllipse.Width/2);
@@ -103,8 +106,8 @@ vb.Visual = imageDemo;
 					
 								Canvas.SetLeft(magnifierCanvas, pt.X - magnifierEllipse.Width / 2);
 									Canvas.SetTop(magnifierCanvas, pt.Y -  magnifierEllipse.Height / 2);
-								pt.X = System.Windows.Forms.Control.MousePosition.X;
-						pt.Y = System.Windows.Forms.Control.MousePosition.Y;
+								pt.X = System.Windows.Forms.Control.MousePosition.X / (dpi.dpiw / 96f);
+						pt.Y = System.Windows.Forms.Control.MousePosition.Y / (dpi.dpih / 96f);
 				// Image_1 sits to the right of the rectangle at the cursor's height. A left click
 				// on it closes the window.
 				Canvas.SetLeft(Image_1, pt.X + 200);
@@ -117,14 +120,14 @@ vb.Visual = imageDemo;
 
 								// The handles are 20 by 20, so subtracting 10 centres each one on
 								// a corner of the rectangle.
-								Canvas.SetLeft(lefttop, System.Windows.Forms.Control.MousePosition.X - magnifierEllipse.Width / 2-10);
-							Canvas.SetTop(lefttop, System.Windows.Forms.Control.MousePosition.Y - magnifierEllipse.Height / 2-10);
+								Canvas.SetLeft(lefttop, pt.X - magnifierEllipse.Width / 2-10);
+							Canvas.SetTop(lefttop, pt.Y - magnifierEllipse.Height / 2-10);
 			Canvas.SetLeft(righttop, pt.X + magnifierEllipse.Width / 2-10);
-							Canvas.SetTop(righttop, System.Windows.Forms.Control.MousePosition.Y - magnifierEllipse.Width/2-10);
-			Canvas.SetLeft(leftbot, System.Windows.Forms.Control.MousePosition.X - magnifierEllipse.Width / 2-10);
-							Canvas.SetTop(leftbot, System.Windows.Forms.Control.MousePosition.Y + magnifierEllipse.Height / 2-10);
+							Canvas.SetTop(righttop, pt.Y - magnifierEllipse.Width/2-10);
+			Canvas.SetLeft(leftbot, pt.X - magnifierEllipse.Width / 2-10);
+							Canvas.SetTop(leftbot, pt.Y + magnifierEllipse.Height / 2-10);
 								Canvas.SetLeft(rightbot, pt.X + magnifierEllipse.Width / 2-10);
-							Canvas.SetTop(rightbot, System.Windows.Forms.Control.MousePosition.Y + magnifierEllipse.Height / 2-10);
+							Canvas.SetTop(rightbot, pt.Y + magnifierEllipse.Height / 2-10);
 				lefttop.Visibility = Visibility.Visible;
 						righttop.Visibility =Visibility.Visible;
 						leftbot.Visibility = Visibility.Visible;
@@ -154,11 +157,19 @@ private static BitmapSource CopyScreen()
 g.CopyFromScreen(0, 0, 0, 0, bitmap.Size);
 
 
-				return Imaging.CreateBitmapSourceFromHBitmap(
-				bitmap.GetHbitmap(),
-				IntPtr.Zero,
-				Int32Rect.Empty,
-				BitmapSizeOptions.FromEmptyOptions());
+				IntPtr hBitmap = bitmap.GetHbitmap();
+				try
+				{
+					return Imaging.CreateBitmapSourceFromHBitmap(
+					hBitmap,
+					IntPtr.Zero,
+					Int32Rect.Empty,
+					BitmapSizeOptions.FromEmptyOptions());
+				}
+				finally
+				{
+					DeleteObject(hBitmap);
+				}
 			}
 		}
 }
@@ -174,11 +185,19 @@ private static BitmapSource CopyScreen(int left, int top, int width, int height)
 g.CopyFromScreen(left, top, 0, 0, bitmap.Size);
 
 
-				return Imaging.CreateBitmapSourceFromHBitmap(
-				bitmap.GetHbitmap(),
-				IntPtr.Zero,
-				Int32Rect.Empty,
-				BitmapSizeOptions.FromEmptyOptions());
+				IntPtr hBitmap = bitmap.GetHbitmap();
+				try
+				{
+					return Imaging.CreateBitmapSourceFromHBitmap(
+					hBitmap,
+					IntPtr.Zero,
+					Int32Rect.Empty,
+					BitmapSizeOptions.FromEmptyOptions());
+				}
+				finally
+				{
+					DeleteObject(hBitmap);
+				}
 			}
 		}
 }
@@ -192,7 +211,7 @@ private void ZoomChanged(object sender, EventArgs e)
 		{
 				Rect r = vb.Viewbox;
 				double d;
-				if (!double.TryParse(txtTargetSize.Text, out d))
+				if (!double.TryParse(txtTargetSize.Text, out d) || d < 0)
 				{
 						return;
 				}

@@ -61,7 +61,7 @@ namespace ClientTools
                         isInit = true;
                     }
                 }
-                catch (System.Exception ex) { };
+                catch (System.Exception ex) { new Common().WriteLog(ex); };
 
                 this.Topmost = true;
                 ShowInTaskbar = false;
@@ -90,8 +90,8 @@ namespace ClientTools
 
         /// <summary>
         /// Watchdog started before InitClientWindows. Until isInit is set it wakes once a second.
-        /// After more than 10 seconds it starts the executable from the base directory, and does so
-        /// again on every later pass while isInit is still false.
+        /// After more than 10 seconds it starts the executable from the base directory once and
+        /// ends.
         /// </summary>
         private void Timetick()
         {
@@ -106,6 +106,7 @@ namespace ClientTools
                 {
                     string test = AppDomain.CurrentDomain.BaseDirectory;
                     System.Diagnostics.Process.Start(test + "LanrabexClientTools.exe");
+                    break;
                 }
             }
         }

@@ -909,11 +909,20 @@ namespace ClientTools
                     IntPtr ptrs = GetForegroundWindow();
                     int pid = 0;
                     GetWindowThreadProcessId(ptrs, out pid);
-                    Process process = Process.GetProcessById(pid);
+                    // A foreground process that is gone before its name is read counts as not
+                    // explorer, so the loop goes on.
+                    string processName = string.Empty;
+                    try
+                    {
+                        processName = Process.GetProcessById(pid).ProcessName.ToLower();
+                    }
+                    catch (Exception)
+                    {
+                    }
                     // When the foreground is an explorer window not seen before, topmost
                     // re-assertion waits 20 passes (about 10 s). Any other foreground resets the
                     // interval to every pass.
-                    if (process.ProcessName.ToLower() == "explorer")
+                    if (processName == "explorer")
                     {
                         if (sysptr != ptrs)
                         {
@@ -1185,7 +1194,7 @@ namespace ClientTools
 
         /// <summary>
         /// Polls once a second until the constructor sets isInit. Once more than 30 seconds have
-        /// passed, it starts the client executable from the base directory.
+        /// passed, it starts the client executable from the base directory once and ends.
         /// </summary>
         void Timetick()
         {
@@ -1207,6 +1216,7 @@ namespace ClientTools
                     {
                         common.WriteLog(ex);
                     }
+                    break;
                 }
             }
         }
@@ -1232,6 +1242,8 @@ namespace ClientTools
                 GetWindowRect(ptr, out r);
                 if ((r.Right - r.Left >= rect.Width) && (r.Bottom - r.Top >= rect.Height))
                 {
+                    int pid;
+                    GetWindowThreadProcessId(ptr, out pid);
                     SendMessage(ptr, WM_CLOSE, 0, 0);
                     IntPtr hwnd = ptr;
                     while (true)
@@ -1240,6 +1252,12 @@ namespace ClientTools
                         {
                             SendMessage(ptr, WM_CLOSE, 0, 0);
                             threadShu.Abort();
+                            break;
+                        }
+                        // Closing the slide show can end the whole presentation program. ptr then
+                        // never changes, and the wait ends when that process is gone.
+                        if (!Process.GetProcesses().Any(p => p.Id == pid))
+                        {
                             break;
                         }
                         Thread.Sleep(200);
@@ -1354,7 +1372,7 @@ namespace ClientTools
                 // Tries servers in the order given by order[] and stops at the first one that
                 // connects and returns data. i keeps the index of that server for the parsing
                 // step.
-                for (int k = 0; k < 13; k++)
+                for (int k = 0; k < order.Length; k++)
                 {
                     i = order[k];
                     serverName = sntpServerlist[i, 0];
@@ -1367,6 +1385,9 @@ namespace ClientTools
                     }
                     catch (Exception)
                     {
+                        // A failed client can't connect again, so the next server gets a new one.
+                        tcpClient.Close();
+                        tcpClient = new System.Net.Sockets.TcpClient();
                         continue;
                     }
                     break;
@@ -1413,12 +1434,14 @@ namespace ClientTools
                 // Falls back to the TCP daytime servers in DataStandardTime when this throws,
                 // including when no reply arrives within the 3000 ms receive timeout.
                 IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse("203.0.113.10"), 123);
-                System.Net.Sockets.Socket s = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
+                using (System.Net.Sockets.Socket s = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp))
+                {
                     s.Connect(endPoint);
                     s.ReceiveTimeout = 3000;
-			    s.Send(ntpData);
-			    s.Receive(ntpData);
-			    s.Close();
+                    s.Send(ntpData);
+                    s.Receive(ntpData);
+                    s.Close();
+                }
 
 			    // Byte 40 begins the server's transmit timestamp: 4 bytes of whole seconds since
 			    // 1900, then 4 bytes of binary fraction.

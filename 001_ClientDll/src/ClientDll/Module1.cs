@@ -573,17 +573,19 @@ namespace ClientDll
 
         internal unsafe static int dhr(CDisplayWnd* self, tagMSG* pMsg)
         {
+            uint message;
             uint key;
             int result;
 
+            message = *(uint*)((nint)pMsg + 4);
             key = *(uint*)((nint)pMsg + 8);
-            if (key == 0x1b)
+            if ((message == 0x100) && (key == 0x1b))
             {
                 result = 1;
             }
             else
             {
-                if (key == 0xd)
+                if ((message == 0x100) && (key == 0xd))
                 {
                     result = 1;
                 }

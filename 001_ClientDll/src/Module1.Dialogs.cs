@@ -5,20 +5,20 @@ internal partial class Module1
 {
 	internal unsafe static void con(CControlButton* b, uint nFlags, CPoint point)
 	{
-		dwv((CWnd*)b);
+		WndDefault((CWnd*)b);
 	}
 
 	internal unsafe static void coo(CControlButton* b, uint nFlags, CPoint point)
 	{
-		dwv((CWnd*)b);
+		WndDefault((CWnd*)b);
 	}
 
-	internal unsafe static void cop(void* in_pVoid)
+	internal unsafe static void FreeGdiplusObject(void* in_pVoid)
 	{
 		GdipFree(in_pVoid);
 	}
 
-	internal unsafe static void cor(Gdiplus.Graphics* b)
+	internal unsafe static void DestroyGraphics(Gdiplus.Graphics* b)
 	{
 		GdipDeleteGraphics(b->m_graphics);
 	}
@@ -27,7 +27,7 @@ internal partial class Module1
 	/// Like the other GDI+ wrappers here, a non-Ok status is also stored in m_lastResult; on
 	/// success the previous m_lastResult is left as it was.
 	/// </summary>
-	internal unsafe static Gdiplus.Status cos(Gdiplus.Graphics* b, Gdiplus.Image* image, int x, int y)
+	internal unsafe static Gdiplus.Status GraphicsDrawImage(Gdiplus.Graphics* b, Gdiplus.Image* image, int x, int y)
 	{
 		Gdiplus.Status result;
 		Gdiplus.GpImage* nativeImage;
@@ -54,7 +54,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static Gdiplus.Status cow(Gdiplus.Image* b, Gdiplus.ColorPalette* palette, int size)
+	internal unsafe static Gdiplus.Status ImageGetPalette(Gdiplus.Image* b, Gdiplus.ColorPalette* palette, int size)
 	{
 		Gdiplus.Status result;
 		Gdiplus.Status last = GdipGetImagePalette(b->m_image, palette, size);
@@ -70,7 +70,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static Gdiplus.Status cpa(Gdiplus.Bitmap* b, Gdiplus.Rect* rect, uint flags, int format, Gdiplus.BitmapData* lockedBitmapData)
+	internal unsafe static Gdiplus.Status BitmapLockBits(Gdiplus.Bitmap* b, Gdiplus.Rect* rect, uint flags, int format, Gdiplus.BitmapData* lockedBitmapData)
 	{
 		Gdiplus.Status result;
 		Gdiplus.Status last = GdipBitmapLockBits(b->m_image, rect, flags, format, lockedBitmapData);
@@ -91,7 +91,7 @@ internal partial class Module1
 	/// slot and empties it, so two threads never get the same DC. If all slots are empty, a new
 	/// memory DC compatible with the screen is created.
 	/// </summary>
-	internal unsafe static HDC__* cpb(ATL.CImage.CDCCache* b)
+	internal unsafe static HDC__* DCCacheGetDC(ATL.CImage.CDCCache* b)
 	{
 		ATL.CImage.CDCCache* ptr = b;
 		for (int i = 0; i < 4; i++)
@@ -106,7 +106,7 @@ internal partial class Module1
 		return CreateCompatibleDC(null);
 	}
 
-	internal unsafe static void cpg(ATL.CImage* b)
+	internal unsafe static void CImageDestroy(ATL.CImage* b)
 	{
 		// The handle is copied out and every field is reset before DeleteObject, so the image
 		// already reads as empty when the GDI object is freed. A transparent colour of -1 means
@@ -128,27 +128,27 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void* cpi(ATL.CImage* b)
+	internal unsafe static void* CImageGetBits(ATL.CImage* b)
 	{
 		return b->m_pBits;
 	}
 
-	internal unsafe static int cpk(ATL.CImage* b)
+	internal unsafe static int CImageGetByteSpan(ATL.CImage* b)
 	{
 		return b->m_byteSpan;
 	}
 
-	internal unsafe static int cpl(ATL.CImage* b)
+	internal unsafe static int CImageGetBPS(ATL.CImage* b)
 	{
 		return b->m_iBPS;
 	}
 
-	internal unsafe static int cpm(ATL.CImage* b)
+	internal unsafe static int CImageGetBitsPerPixel(ATL.CImage* b)
 	{
 		return b->m_bitsPerPixel;
 	}
 
-	internal unsafe static void cpt(ATL.aq* b)
+	internal unsafe static void FreeConvertedString(ATL.aq* b)
 	{
 		char* ptr = b->m_psz;
 		// The inline buffer lives inside the object at offset 4 and must never be passed to free;
@@ -159,7 +159,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void cpu(ATL.aq* b, sbyte* psz, uint nCodePage)
+	internal unsafe static void ConvertToWideString(ATL.aq* b, sbyte* psz, uint nCodePage)
 	{
 		// A null source leaves m_psz null rather than pointing at the inline buffer; the release
 		// path only frees a pointer that differs from the inline buffer.
@@ -173,7 +173,7 @@ internal partial class Module1
 		int num = lstrlenA(psz) + 1;
 		// Uses the inline buffer that starts four bytes into the object when 128 wide chars are
 		// enough, and heap memory otherwise.
-		cpv(&b->m_psz, num, (char*)((nint)b + 4), 128);
+		AllocConversionBuffer(&b->m_psz, num, (char*)((nint)b + 4), 128);
 		if (0 == MultiByteToWideChar(nCodePage, 0U, psz, num, b->m_psz, num))
 		{
 			// 122 is ERROR_INSUFFICIENT_BUFFER. Some code pages yield more wide chars than input
@@ -181,7 +181,7 @@ internal partial class Module1
 			if (GetLastError() == 122U)
 			{
 				int num2 = MultiByteToWideChar(nCodePage, 0U, psz, num, null, 0);
-				cpv(&b->m_psz, num2, (char*)((nint)b + 4), 128);
+				AllocConversionBuffer(&b->m_psz, num2, (char*)((nint)b + 4), 128);
 				if (0 != MultiByteToWideChar(nCodePage, 0U, psz, num, b->m_psz, num2))
 				{
 					return;
@@ -189,25 +189,25 @@ internal partial class Module1
 			}
 			// Reached on any other conversion failure, or if the retry also fails. It throws
 			// instead of returning a partly filled buffer.
-			cpw();
+			ThrowLastWin32Error();
 		}
 	}
 
-	internal unsafe static void cpv(char** ppBuff, int nLength, char* pszFixedBuffer, int nFixedBufferLength)
+	internal unsafe static void AllocConversionBuffer(char** ppBuff, int nLength, char* pszFixedBuffer, int nFixedBufferLength)
 	{
 		if (ppBuff == null)
 		{
-			// -2147024809 is E_INVALIDARG; cqb turns it into an OLE exception, so none of these
+			// -2147024809 is E_INVALIDARG; ThrowHResult turns it into an OLE exception, so none of these
 			// checks return.
-			cqb(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		if (nLength < 0)
 		{
-			cqb(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		if (pszFixedBuffer == null)
 		{
-			cqb(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		// Four transitions: heap to larger heap (realloc), heap to inline (free heap), inline to
 		// heap (calloc), inline to inline. After this, *ppBuff is either the fixed buffer or a
@@ -222,7 +222,7 @@ internal partial class Module1
 				char* ptr2 = (char*)_recalloc(ptr, (uint)nLength, 2u);
 				if (ptr2 == null)
 				{
-					cqb(-2147024882);
+					ThrowHResult(-2147024882);
 				}
 				*ppBuff = ptr2;
 			}
@@ -244,11 +244,11 @@ internal partial class Module1
 		// branch.
 		if (*ppBuff == null)
 		{
-			cqb(-2147024882);
+			ThrowHResult(-2147024882);
 		}
 	}
 
-	internal static void cpw()
+	internal static void ThrowLastWin32Error()
 	{
 		uint error = GetLastError();
 		uint num;
@@ -263,10 +263,10 @@ internal partial class Module1
 			// already negative pass through unchanged.
 			num = (error & 65535U) | 2147942400U;
 		}
-		cqb((int)num);
+		ThrowHResult((int)num);
 	}
 
-	internal unsafe static void* cpx(ATL._ATL_SAFE_ALLOCA_IMPL.ch* b, uint nRequestedSize)
+	internal unsafe static void* AllocateSafeBuffer(ATL._ATL_SAFE_ALLOCA_IMPL.ch* b, uint nRequestedSize)
 	{
 		uint num;
 		// Eight extra bytes hold the list-node header placed before the returned block. The check
@@ -277,7 +277,7 @@ internal partial class Module1
 		}
 		else
 		{
-			cqb(-2147024809);
+			ThrowHResult(-2147024809);
 			num = 0U;
 		}
 		ATL._ATL_SAFE_ALLOCA_IMPL.ch.CAtlSafeAllocBufferNode* ptr = (ATL._ATL_SAFE_ALLOCA_IMPL.ch.CAtlSafeAllocBufferNode*)malloc(num);
@@ -292,7 +292,7 @@ internal partial class Module1
 		return (void*)((nint)ptr + 8);
 	}
 
-	internal unsafe static int cpy(uint* ptResult, uint tLeft, uint tRight)
+	internal unsafe static int CheckedAdd(uint* ptResult, uint tLeft, uint tRight)
 	{
 		// Returns E_INVALIDARG instead of a wrapped sum; *ptResult is left untouched on overflow.
 		if (uint.MaxValue - tLeft < tRight)
@@ -303,7 +303,7 @@ internal partial class Module1
 		return 0;
 	}
 
-	internal static void cqb(int hr)
+	internal static void ThrowHResult(int hr)
 	{
 		// -2147024882 is E_OUTOFMEMORY and is raised as an MFC memory exception; every other
 		// HRESULT becomes an OLE exception.
@@ -314,29 +314,29 @@ internal partial class Module1
 		AfxThrowOleException(hr);
 	}
 
-	internal unsafe static CRuntimeClass* cqd()
+	internal unsafe static CRuntimeClass* GetDialogBaibanClass()
 	{
-		return dyb();
+		return GetDialogClass();
 	}
 
-	internal unsafe static void cqi(CDialogBaiban* b, CDataExchange* pDX)
+	internal unsafe static void DialogBaibanDoDataExchange(CDialogBaiban* b, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 4055, (CWnd*)(&b->nucBtnContinue));
 		DDX_Control(pDX, 4053, (CWnd*)(&b->nucBtnBack));
 		DDX_Control(pDX, 4054, (CWnd*)(&b->nucBtnClose));
 	}
 
-	internal unsafe static AFX_MSGMAP* cqj(CDialogBaiban* b)
+	internal unsafe static AFX_MSGMAP* GetDialogBaibanMessageMap(CDialogBaiban* b)
 	{
 		return cqk();
 	}
 
-	internal unsafe static void cqo(COrderinfermation1* b)
+	internal unsafe static void DestroyOrderInformationControl(COrderinfermation1* b)
 	{
-		dxx((CWnd*)b);
+		DestroyWnd((CWnd*)b);
 	}
 
-	internal unsafe static void cqv()
+	internal unsafe static void CreateCardCutHolder()
 	{
 		// Allocates the 4-byte holder for a GCHandle to a managed object. The handle starts out
 		// targeting null and is filled in elsewhere.
@@ -369,12 +369,12 @@ internal partial class Module1
 		g_pMyCardCut = eeReturnValue;
 	}
 
-	internal unsafe static CRuntimeClass* cqw()
+	internal unsafe static CRuntimeClass* GetDialogCardPadClass()
 	{
-		return dyb();
+		return GetDialogClass();
 	}
 
-	internal unsafe static void crb(CDialogCardPad* b, CDataExchange* pDX)
+	internal unsafe static void DialogCardPadDoDataExchange(CDialogCardPad* b, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 4102, (CWnd*)(&b->nucBtnRead_N));
 		DDX_Control(pDX, 4103, (CWnd*)(&b->nucBtnRead));
@@ -391,17 +391,17 @@ internal partial class Module1
 		DDX_Control(pDX, 1, (CWnd*)(&b->nucBtnClose));
 	}
 
-	internal unsafe static AFX_MSGMAP* crc(CDialogCardPad* b)
+	internal unsafe static AFX_MSGMAP* GetDialogCardPadMessageMap(CDialogCardPad* b)
 	{
 		return crd();
 	}
 
-	internal unsafe static HBRUSH__* crf(CDialogCardPad* b, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+	internal unsafe static HBRUSH__* DialogCardPadOnCtlColor(CDialogCardPad* b, CDC* pDC, CWnd* pWnd, uint nCtlColor)
 	{
 		return dxu((CWnd*)b, pDC, pWnd, nCtlColor);
 	}
 
-	internal unsafe static int crg(CDialogCardPad* b, uint wParam, int lParam)
+	internal unsafe static int DialogCardPadOnShowButtons(CDialogCardPad* b, uint wParam, int lParam)
 	{
 		// wParam 1 shows this group of card-pad buttons and 0 hides it; any other value does
 		// nothing. Returns 0 in every case.
@@ -436,7 +436,7 @@ internal partial class Module1
 	/// Mode 1 shows the buttons and mode 2 hides them, but only when ntype is 1. Mode 2 keeps the
 	/// plain read button visible. crh runs whatever the arguments are.
 	/// </summary>
-	internal unsafe static void crk(CDialogCardPad* b, int nmode, int ntype)
+	internal unsafe static void DialogCardPadSetMode(CDialogCardPad* b, int nmode, int ntype)
 	{
 		if (nmode == 1)
 		{
@@ -464,11 +464,11 @@ internal partial class Module1
 		crh(b);
 	}
 
-	internal unsafe static int csn(CDialogCardPad* b, CPoint point)
+	internal unsafe static int DialogCardPadOnNcHitTest(CDialogCardPad* b, CPoint point)
 	{
 		// A result of 1 is mapped to 2 and any other value passes through. Treating the client
 		// area as the caption area lets the floating dialog be dragged.
-		uint num = (uint)dwv((CWnd*)b);
+		uint num = (uint)WndDefault((CWnd*)b);
 		int result;
 		if (1U == num)
 		{
@@ -481,19 +481,19 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void csp(CDialogCardPad* b, uint nID, int lParam)
+	internal unsafe static void DialogCardPadOnSysCommand(CDialogCardPad* b, uint nID, int lParam)
 	{
-		dwv((CWnd*)b);
+		WndDefault((CWnd*)b);
 	}
 
-	internal unsafe static DrawtoolInterfacelib.DrawtoolInterface csq(ee* b)
+	internal unsafe static DrawtoolInterfacelib.DrawtoolInterface GetDrawtool(ee* b)
 	{
 		// Returns the managed object the holder's GCHandle points to. This is null until a target
 		// is assigned.
 		return (DrawtoolInterfacelib.DrawtoolInterface)((GCHandle)new IntPtr(b->m_ptr)).Target;
 	}
 
-	internal unsafe static int csr(CWnd* b)
+	internal unsafe static int IsWndVisible(CWnd* b)
 	{
 		return IsWindowVisible(b->m_hWnd);
 	}
@@ -513,26 +513,26 @@ internal partial class Module1
 		ebt((CDialog*)b);
 	}
 
-	internal unsafe static CRuntimeClass* csv()
+	internal unsafe static CRuntimeClass* GetDialogPadDeskClass()
 	{
-		return dyb();
+		return GetDialogClass();
 	}
 
-	internal unsafe static void cta(CDialogPadDesk* b, CDataExchange* pDX)
+	internal unsafe static void DialogPadDeskDoDataExchange(CDialogPadDesk* b, CDataExchange* pDX)
 	{
 	}
 
-	internal unsafe static AFX_MSGMAP* ctb(CDialogPadDesk* b)
+	internal unsafe static AFX_MSGMAP* GetDialogPadDeskMessageMap(CDialogPadDesk* b)
 	{
 		return ctc();
 	}
 
-	internal unsafe static void ctf(timeb* _Tmb)
+	internal unsafe static void ftime(timeb* _Tmb)
 	{
 		_ftime64((__timeb64*)_Tmb);
 	}
 
-	internal unsafe static void ctg()
+	internal unsafe static void CreatePenHolder()
 	{
 		ee* ptr = (ee*)@new(4U);
 		ee* eeReturnValue;
@@ -561,12 +561,12 @@ internal partial class Module1
 		g_pMypen = eeReturnValue;
 	}
 
-	internal unsafe static CRuntimeClass* cth()
+	internal unsafe static CRuntimeClass* GetDialogPenClass()
 	{
-		return dyb();
+		return GetDialogClass();
 	}
 
-	internal unsafe static void ctm(CDialogPen* b, CDataExchange* pDX)
+	internal unsafe static void DialogPenDoDataExchange(CDialogPen* b, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 4001, (CWnd*)(&b->nucBtnErase));
 		DDX_Control(pDX, 4000, (CWnd*)(&b->nucBtnCleanAll));
@@ -582,15 +582,15 @@ internal partial class Module1
 		DDX_Control(pDX, 4122, (CWnd*)(&b->nucBtnBlack));
 	}
 
-	internal unsafe static AFX_MSGMAP* ctn(CDialogPen* b)
+	internal unsafe static AFX_MSGMAP* GetDialogPenMessageMap(CDialogPen* b)
 	{
 		return cto();
 	}
 
-	internal unsafe static int ctq(CDialogPen* b, tagCREATESTRUCTA* lpCreateStruct)
+	internal unsafe static int DialogPenOnCreate(CDialogPen* b, tagCREATESTRUCTA* lpCreateStruct)
 	{
 		int num = -1;
-		if (dwv((CWnd*)b) != -1)
+		if (WndDefault((CWnd*)b) != -1)
 		{
 			// ~(-1) is 0, so the result is 0 when the base call succeeds and -1 when it returns
 			// -1, following the WM_CREATE convention.
@@ -599,9 +599,9 @@ internal partial class Module1
 		return num;
 	}
 
-	internal unsafe static int cts(CDialogPen* b, CPoint point)
+	internal unsafe static int DialogPenOnNcHitTest(CDialogPen* b, CPoint point)
 	{
-		uint num = (uint)dwv((CWnd*)b);
+		uint num = (uint)WndDefault((CWnd*)b);
 		int result;
 		if (1U == num)
 		{
@@ -614,7 +614,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static int cuk(CDialogPen* b, uint wParam, int lParam)
+	internal unsafe static int DialogPenOnCommand(CDialogPen* b, uint wParam, int lParam)
 	{
 		// With a parent set, the command is forwarded as message 3288 (color mode only) and the
 		// button images are reset. Without a parent, the command is applied directly to the pen
@@ -629,53 +629,53 @@ internal partial class Module1
 				if (wParam == 21U)
 				{
 					b->isclick = 1;
-					cnb((CButtonST*)(&b->nucBtnBlue), 4135, 0);
-					cnd((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
-					cnd((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
-					cnb((CButtonST*)(&b->nucBtnQuit), 4040, 0);
-					cnd((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
-					cnb((CButtonST*)(&b->nucBtnRed), 4042, 0);
-					cnd((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnBlue), 4135, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnQuit), 4040, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnRed), 4042, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
 				}
 				else if (wParam == 22U)
 				{
 					b->isclick = 2;
-					cnb((CButtonST*)(&b->nucBtnBlue), 4135, 0);
-					cnd((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
-					cnd((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
-					cnb((CButtonST*)(&b->nucBtnQuit), 4040, 0);
-					cnd((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
-					cnb((CButtonST*)(&b->nucBtnRed), 4042, 0);
-					cnd((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnBlue), 4135, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnQuit), 4040, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnRed), 4042, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
 				}
 				else if (wParam == 23U)
 				{
 					b->isclick = 3;
-					cnb((CButtonST*)(&b->nucBtnBlue), 4135, 0);
-					cnd((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
-					cnd((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
-					cnb((CButtonST*)(&b->nucBtnQuit), 4040, 0);
-					cnd((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
-					cnb((CButtonST*)(&b->nucBtnRed), 4042, 0);
-					cnd((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnBlue), 4135, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnQuit), 4040, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnRed), 4042, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
 				}
 				else if ((int)wParam >= 11 && (int)wParam <= 16)
 				{
-					cnb((CButtonST*)(&b->nucBtnBlue), 4135, 0);
-					cnd((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
-					cnd((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
-					cnb((CButtonST*)(&b->nucBtnQuit), 4040, 0);
-					cnd((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
-					cnb((CButtonST*)(&b->nucBtnRed), 4042, 0);
-					cnd((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
-					cnd((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnBlue), 4135, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnQuit), 4040, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
+					ButtonSetIcon((CButtonST*)(&b->nucBtnRed), 4042, 0);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
+					ButtonSetColor((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
 				}
 			}
 		}
@@ -696,14 +696,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenColor(1);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenColor(1);
 				break;
 			}
 			case 1:
@@ -713,14 +713,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenColor(2);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenColor(2);
 				break;
 			}
 			case 2:
@@ -730,14 +730,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenColor(3);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenColor(3);
 				break;
 			}
 			case 3:
@@ -747,14 +747,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenColor(4);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenColor(4);
 				break;
 			}
 			case 4:
@@ -764,14 +764,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenColor(5);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenColor(5);
 				break;
 			}
 			case 5:
@@ -781,14 +781,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenColor(6);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenColor(6);
 				break;
 			}
 			case 6:
@@ -805,14 +805,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenWidth(3);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenWidth(3);
 				b->isclick = 1;
 				break;
 			}
@@ -822,14 +822,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenWidth(2);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenWidth(2);
 				b->isclick = 2;
 				break;
 			}
@@ -839,14 +839,14 @@ internal partial class Module1
 				int num = b->m_nColorOrBoard;
 				if (num == 1)
 				{
-					Module1.csq(Module1.g_pMypen).CreatePen();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatePen();
 				}
 				else if (num == 2)
 				{
-					Module1.csq(Module1.g_pMypen).CreatBlackBoard();
+					Module1.GetDrawtool(Module1.g_pMypen).CreatBlackBoard();
 				}
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).SetPenWidth(1);
+				Module1.GetDrawtool(Module1.g_pMypen).SetPenWidth(1);
 				b->isclick = 3;
 				break;
 			}
@@ -866,17 +866,17 @@ internal partial class Module1
 				break;
 			case 20:
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).CreatEraser(1);
+				Module1.GetDrawtool(Module1.g_pMypen).CreatEraser(1);
 				b->m_EReaserState = 1;
 				break;
 			case 21:
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).CreatEraser(2);
+				Module1.GetDrawtool(Module1.g_pMypen).CreatEraser(2);
 				b->m_EReaserState = 2;
 				break;
 			case 22:
 				Sleep(10U);
-				Module1.csq(Module1.g_pMypen).EraserPage(1);
+				Module1.GetDrawtool(Module1.g_pMypen).EraserPage(1);
 				b->m_EReaserState = 3;
 				break;
 			}
@@ -887,46 +887,46 @@ internal partial class Module1
 	internal unsafe static void cun(CDialogPen* b)
 	{
 		PostMessageA(b->m_hWnd0, 3288U, 50U, 0);
-		cnb((CButtonST*)(&b->nucBtnBlue), 4135, 0);
-		cnd((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
-		cnd((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
-		cnb((CButtonST*)(&b->nucBtnQuit), 4040, 0);
-		cnd((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
-		cnd((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
-		cnb((CButtonST*)(&b->nucBtnRed), 4042, 0);
-		cnd((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
-		cnd((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnBlue), 4135, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnQuit), 4040, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnRed), 4042, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
 	}
 
 	internal unsafe static void cuo(CDialogPen* b)
 	{
 		PostMessageA(b->m_hWnd0, 3288U, 32U, 0);
-		cnb((CButtonST*)(&b->nucBtnBlue), 4131, 0);
-		cnd((CButtonST*)(&b->nucBtnBlue), 3, 6710372U, 1);
-		cnd((CButtonST*)(&b->nucBtnBlue), 1, 6710372U, 1);
-		cnb((CButtonST*)(&b->nucBtnQuit), 4040, 0);
-		cnd((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
-		cnd((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
-		cnb((CButtonST*)(&b->nucBtnRed), 4134, 0);
-		cnd((CButtonST*)(&b->nucBtnRed), 3, 13670951U, 1);
-		cnd((CButtonST*)(&b->nucBtnRed), 1, 13670951U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnBlue), 4131, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 3, 6710372U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 1, 6710372U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnQuit), 4040, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnRed), 4134, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnRed), 3, 13670951U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnRed), 1, 13670951U, 1);
 	}
 
 	internal unsafe static void cup(CDialogPen* b)
 	{
 		PostMessageA(b->m_hWnd0, 3288U, 39U, 0);
-		cnb((CButtonST*)(&b->nucBtnBlue), 4135, 0);
-		cnd((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
-		cnd((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
-		cnb((CButtonST*)(&b->nucBtnQuit), 4040, 0);
-		cnd((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
-		cnd((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
-		cnb((CButtonST*)(&b->nucBtnRed), 4042, 0);
-		cnd((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
-		cnd((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnBlue), 4135, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 3, 13670951U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnBlue), 1, 13670951U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnQuit), 4040, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 3, 6710372U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnQuit), 1, 6710372U, 1);
+		ButtonSetIcon((CButtonST*)(&b->nucBtnRed), 4042, 0);
+		ButtonSetColor((CButtonST*)(&b->nucBtnRed), 3, 6710372U, 1);
+		ButtonSetColor((CButtonST*)(&b->nucBtnRed), 1, 6710372U, 1);
 	}
 
-	internal unsafe static void cur(CDialogPen* b, uint nID, int lParam)
+	internal unsafe static void DialogPenOnSysCommand(CDialogPen* b, uint nID, int lParam)
 	{
 		// 61536 is SC_CLOSE. A close that comes from the system menu or the caption button goes to
 		// cui instead of the default handling.
@@ -936,7 +936,7 @@ internal partial class Module1
 		}
 		else
 		{
-			dwv((CWnd*)b);
+			WndDefault((CWnd*)b);
 		}
 	}
 
@@ -945,33 +945,33 @@ internal partial class Module1
 		return _time64(_Time);
 	}
 
-	internal unsafe static CRuntimeClass* cut()
+	internal unsafe static CRuntimeClass* GetDialogPenBKClass()
 	{
-		return dyb();
+		return GetDialogClass();
 	}
 
-	internal unsafe static void cuy(CDialogPenBK* b, CDataExchange* pDX)
+	internal unsafe static void DialogPenBKDoDataExchange(CDialogPenBK* b, CDataExchange* pDX)
 	{
 	}
 
-	internal unsafe static AFX_MSGMAP* cuz(CDialogPenBK* b)
+	internal unsafe static AFX_MSGMAP* GetDialogPenBKMessageMap(CDialogPenBK* b)
 	{
 		return cva();
 	}
 
-	internal unsafe static int cvb(CDialogPenBK* b, tagCREATESTRUCTA* lpCreateStruct)
+	internal unsafe static int DialogPenBKOnCreate(CDialogPenBK* b, tagCREATESTRUCTA* lpCreateStruct)
 	{
 		int num = -1;
-		if (dwv((CWnd*)b) != -1)
+		if (WndDefault((CWnd*)b) != -1)
 		{
 			num = ~num;
 		}
 		return num;
 	}
 
-	internal unsafe static int cvd(CDialogPenBK* b, CPoint point)
+	internal unsafe static int DialogPenBKOnNcHitTest(CDialogPenBK* b, CPoint point)
 	{
-		uint num = (uint)dwv((CWnd*)b);
+		uint num = (uint)WndDefault((CWnd*)b);
 		int result;
 		if (1U == num)
 		{
@@ -984,7 +984,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void cvh(CDialogPenBK* b, CWnd* pOldWnd)
+	internal unsafe static void DialogPenBKOnSetFocus(CDialogPenBK* b, CWnd* pOldWnd)
 	{
 		eaz((CWnd*)b, pOldWnd);
 		// Reads an int at byte offset 116 of the dialog after the base focus handling has run.

@@ -113,12 +113,12 @@ internal partial class Module1
 
     internal static unsafe void DestroyAnswerQuestionControl(CAnswerquestiontoctrl1* control)
     {
-        dxx((CWnd*)control);
+        DestroyWnd((CWnd*)control);
     }
 
     internal static unsafe CRuntimeClass* GetAnswerQuestionControlClass()
     {
-        return dyi();
+        return GetWndClass();
     }
 
     internal static unsafe void RegisterStaticDestructorB()
@@ -128,7 +128,7 @@ internal partial class Module1
 
     internal static void InitShellType()
     {
-        ms = IsShellType();
+        shellType = IsShellType();
     }
 
     internal static unsafe void DestroyArray(cp* array)
@@ -151,7 +151,7 @@ internal partial class Module1
         int result;
 
         // Relies on the enum order: every value from Win95 up counts as a new shell.
-        if (ms < Win32Type.Win95)
+        if (shellType < Win32Type.Win95)
             result = 0;
         else
             result = 1;
@@ -162,7 +162,7 @@ internal partial class Module1
     internal static int IsPlainXpShell()
     {
         // Returns 1 only on XP when cjn() returns 0.
-        if (ms == Win32Type.WinXP)
+        if (shellType == Win32Type.WinXP)
         {
             int result;
 
@@ -225,25 +225,25 @@ internal partial class Module1
     internal static unsafe void DrawMenuItem(BCMenu* menu, tagDRAWITEMSTRUCT* drawItem)
     {
         // RASTERCAPS (38) with RC_PALETTE (256) marks a palette-based device. Such devices always
-        // take the cii path, whatever the style flags say.
+        // take the DrawMenuItemClassic path, whatever the style flags say.
         if ((GetDeviceCaps(*(int*)((nint)dwu(*(int*)((nint)drawItem + 24)) + 8), 38) & 256) != 0)
-            cii(menu, drawItem);
-        else if (ms == Win32Type.WinXP && cjn() == 0)
+            DrawMenuItemClassic(menu, drawItem);
+        else if (shellType == Win32Type.WinXP && cjn() == 0)
         {
-            // On XP, when cjn() returns 0, nj picks the drawing routine. On every other shell nk
-            // does.
-            if (nj == 1u)
-                cik(menu, drawItem);
+            // On XP, when cjn() returns 0, xpDrawMode picks the drawing routine. On every other shell
+            // drawMode does.
+            if (xpDrawMode == 1u)
+                DrawMenuItemXp(menu, drawItem);
             else
-                cii(menu, drawItem);
+                DrawMenuItemClassic(menu, drawItem);
         }
-        else if (nk == 1u)
+        else if (drawMode == 1u)
         {
-            cik(menu, drawItem);
+            DrawMenuItemXp(menu, drawItem);
         }
         else
         {
-            cii(menu, drawItem);
+            DrawMenuItemClassic(menu, drawItem);
         }
     }
 
@@ -705,7 +705,7 @@ internal partial class Module1
 
     internal static unsafe uint ButtonOnGetDlgCode(CButtonST* button)
     {
-        uint code = (uint)dwv((CWnd*)button);
+        uint code = (uint)WndDefault((CWnd*)button);
         int extra;
 
         // Reports DLGC_DEFPUSHBUTTON (16) only when the default flag at offset 112 is set,
@@ -774,14 +774,14 @@ internal partial class Module1
         if (cif(pMenu) != 0)
             result = cjc(nChar, nFlags, pMenu);
         else
-            result = dwv((CWnd*)button);
+            result = WndDefault((CWnd*)button);
 
         return result;
     }
 
     internal static unsafe void ButtonOnEnable(CButtonST* button, int bEnable)
     {
-        dwv((CWnd*)button);
+        WndDefault((CWnd*)button);
 
         // Disabling moves focus to the next tab item, or to the parent if there is none, so focus
         // never stays on a disabled button.
@@ -809,7 +809,7 @@ internal partial class Module1
 
     internal static unsafe void ButtonOnKillFocus(CButtonST* button, CWnd* pNewWnd)
     {
-        dwv((CWnd*)button);
+        WndDefault((CWnd*)button);
 
         if (*(int*)((nint)button + 88) != 0 && *(int*)((nint)button + 92) != 0)
         {
@@ -820,7 +820,7 @@ internal partial class Module1
 
     internal static unsafe void ButtonOnActivate(CButtonST* button, uint nState, CWnd* pWndOther, int bMinimized)
     {
-        dwv((CWnd*)button);
+        WndDefault((CWnd*)button);
 
         if (nState == 0u && *(int*)((nint)button + 88) != 0 && *(int*)((nint)button + 92) != 0)
         {
@@ -831,7 +831,7 @@ internal partial class Module1
 
     internal static unsafe void ButtonOnCancelMode(CButtonST* button)
     {
-        dwv((CWnd*)button);
+        WndDefault((CWnd*)button);
 
         if (*(int*)((nint)button + 88) != 0 && *(int*)((nint)button + 92) != 0)
         {
@@ -852,7 +852,7 @@ internal partial class Module1
             return 1;
         }
 
-        return dwv((CWnd*)button);
+        return WndDefault((CWnd*)button);
     }
 
     internal static unsafe int ButtonOnMouseLeave(CButtonST* button, uint wParam, int lParam)
@@ -885,7 +885,7 @@ internal partial class Module1
                 iconOut = (HICON__*)LoadImageA(instance, (ushort)nIconOut, 1u, 0, 0, 0u);
         }
 
-        return cnb(button, iconIn, iconOut);
+        return ButtonSetIcon(button, iconIn, iconOut);
     }
 
     internal static unsafe uint ButtonSetAlign(CButtonST* button, byte byAlign, int bRepaint)
@@ -943,17 +943,17 @@ internal partial class Module1
 
     internal static unsafe void ButtonOnMouseEvent(CButtonST* button, uint nFlags, CPoint point)
     {
-        dwv((CWnd*)button);
+        WndDefault((CWnd*)button);
     }
 
     internal static unsafe void DestroyClientAnswerControl(CClientanswerctrl1* control)
     {
-        dxx((CWnd*)control);
+        DestroyWnd((CWnd*)control);
     }
 
     internal static unsafe CRuntimeClass* GetClientAnswerControlClass()
     {
-        return dyi();
+        return GetWndClass();
     }
 
     internal static unsafe void DestroyApp(CClientDllApp* app)
@@ -1036,7 +1036,7 @@ internal partial class Module1
 
     internal static unsafe int ControlButtonOnEraseBkgnd(CControlButton* button, CDC* pDC)
     {
-        return dwv((CWnd*)button);
+        return WndDefault((CWnd*)button);
     }
 
     internal static unsafe void ControlButtonLoadBitmaps(CControlButton* button, int nOver, int nNormal, int nPressed, int nFocus)

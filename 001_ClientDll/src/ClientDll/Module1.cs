@@ -17,7 +17,7 @@ namespace ClientDll
         /// Each button gets the same style calls, the dialog font through WM_SETFONT with redraw,
         /// and the same color for states 3 and 1.
         /// </summary>
-        internal unsafe static void dec(CDialogToolSubject* self)
+        internal unsafe static void DialogToolSubjectInitButtons(CDialogToolSubject* self)
         {
             CFont* font;
             CDialogToolSubject* button;
@@ -28,7 +28,7 @@ namespace ClientDll
             {
                 button = (CDialogToolSubject*)((nint)self + 0xc24 + index * 0x2e0);
                 dxp((CWnd*)button, (uint)(0x7d0 + index), (CWnd*)self);
-                cnb((CButtonST*)button, 0xfea, 0);
+                ButtonSetIcon((CButtonST*)button, 0xfea, 0);
                 cnc((CButtonST*)button, 1, 1);
                 cne((CButtonST*)button, 0, 1);
                 cnf((CButtonST*)button, 1);
@@ -43,8 +43,8 @@ namespace ClientDll
                     fontHandle = *(void**)((nint)font + 4);
                 }
                 SendMessageA(*(int*)((nint)button + 0x20), 0x30, fontHandle, 1);
-                cnd((CButtonST*)button, 3, 0x666464, 1);
-                cnd((CButtonST*)button, 1, 0x666464, 1);
+                ButtonSetColor((CButtonST*)button, 3, 0x666464, 1);
+                ButtonSetColor((CButtonST*)button, 1, 0x666464, 1);
             }
             return;
         }
@@ -64,12 +64,12 @@ namespace ClientDll
         /// borderless dialog can be dragged from anywhere inside it. Other results pass through
         /// unchanged.
         /// </summary>
-        internal unsafe static int dej(CDialogToolSubject* self, CPoint point)
+        internal unsafe static int DialogToolSubjectOnNcHitTest(CDialogToolSubject* self, CPoint point)
         {
             uint hitTest;
             int result;
 
-            hitTest = (uint)dwv((CWnd*)self);
+            hitTest = (uint)WndDefault((CWnd*)self);
             result = 2;
             if (1 != hitTest)
             {
@@ -80,10 +80,10 @@ namespace ClientDll
 
         /// <summary>
         /// Writes or reads the element count first, then the element block. On load, deq is called
-        /// with the count read from the archive, before des fills the block. That ordering is what
-        /// gives des a valid pointer and count.
+        /// with the count read from the archive, before SerializeClassInfoElements fills the block.
+        /// That ordering is what gives SerializeClassInfoElements a valid pointer and count.
         /// </summary>
-        internal unsafe static void deo(dh* self, CArchive* archive)
+        internal unsafe static void SerializeClassInfoArray(dh* self, CArchive* archive)
         {
             bool storing;
             uint count;
@@ -100,7 +100,7 @@ namespace ClientDll
             }
             // The pointer and count are read again after the load branch, because deq may have
             // replaced them.
-            des(archive, *(CLASSINFO**)((nint)self + 4), *(int*)((nint)self + 8));
+            SerializeClassInfoElements(archive, *(CLASSINFO**)((nint)self + 4), *(int*)((nint)self + 8));
             return;
         }
 
@@ -109,7 +109,7 @@ namespace ClientDll
         /// nonzero count with a null buffer throws before any I/O happens. A zero count with a null
         /// buffer is allowed and does nothing.
         /// </summary>
-        internal unsafe static void des(CArchive* ar, CLASSINFO* pElements, int nCount)
+        internal unsafe static void SerializeClassInfoElements(CArchive* ar, CLASSINFO* pElements, int nCount)
         {
             bool storing;
             uint remaining;
@@ -122,7 +122,8 @@ namespace ClientDll
                 AfxThrowInvalidArgException();
             }
             // Bit 0 of the archive mode word is the load flag. Storing is when that bit is clear.
-            // This must match the test in deo so both sides agree on the direction.
+            // This must match the test in SerializeClassInfoArray so both sides agree on the
+            // direction.
             storing = (*(int*)((nint)ar + 0x18) & 1) == 0;
             remaining = (uint)nCount;
             current = (byte*)pElements;
@@ -165,7 +166,7 @@ namespace ClientDll
         /// Creates the 4-byte holder for g_pMyTwoSys. Its one field is a GCHandle that starts with
         /// a null target. Callers later cast that handle back and read its Target.
         /// </summary>
-        internal unsafe static void det()
+        internal unsafe static void CreateTwoSysHolder()
         {
             ee* instance;
             bool constructed;
@@ -202,10 +203,10 @@ namespace ClientDll
         }
 
         /// <summary>
-        /// Same holder pattern as det, here for g_pMyWriting. dfn dereferences this global, so it
-        /// must run first.
+        /// Same holder pattern as CreateTwoSysHolder, here for g_pMyWriting. DialogWritingOnCommand
+        /// dereferences this global, so it must run first.
         /// </summary>
-        internal unsafe static void deu()
+        internal unsafe static void CreateWritingHolder()
         {
             ee* instance;
             bool constructed;
@@ -238,17 +239,17 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static CRuntimeClass* dev()
+        internal unsafe static CRuntimeClass* GetDialogWritingClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CDialogWriting::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dfa(CDialogWriting* self, CDataExchange* pDX)
+        internal unsafe static void DialogWritingDoDataExchange(CDialogWriting* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0xfba, (CWnd*)((nint)self + 0x35c));
             DDX_Control(pDX, 0xfb6, (CWnd*)((nint)self + 0x63c));
@@ -261,7 +262,7 @@ namespace ClientDll
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDialogWriting::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dfb(CDialogWriting* self)
+        internal unsafe static AFX_MSGMAP* GetDialogWritingMessageMap(CDialogWriting* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -271,7 +272,7 @@ namespace ClientDll
 
         // public: virtual struct HBRUSH__ * __thiscall CDialogWriting::OnCtlColor(class CDC *,class CWnd *,unsigned int)
 
-        internal unsafe static HBRUSH__* dfe(CDialogWriting* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+        internal unsafe static HBRUSH__* DialogWritingOnCtlColor(CDialogWriting* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
         {
             HBRUSH__* brushHandle;
 
@@ -290,7 +291,7 @@ namespace ClientDll
         /// and then calls the draw tool with mode minus one. The 0x2b–0x32 values are accepted and
         /// ignored. It always returns 1.
         /// </summary>
-        internal unsafe static int dfn(CDialogWriting* self, uint wParam, int lParam)
+        internal unsafe static int DialogWritingOnCommand(CDialogWriting* self, uint wParam, int lParam)
         {
             GCHandle writingHandle;
 
@@ -338,7 +339,7 @@ namespace ClientDll
 
         // protected: virtual void __thiscall CDialogWriting::OnClose(void)
 
-        internal unsafe static void dfp(CDialogWriting* self)
+        internal unsafe static void DialogWritingOnClose(CDialogWriting* self)
         {
             PostMessageA(*(int*)((nint)self + 0x11bc), 0xcce, (uint)(*(int*)((nint)self + 0x11dc)), 0);
             ebt((CDialog*)self);
@@ -347,24 +348,24 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static CRuntimeClass* dfr()
+        internal unsafe static CRuntimeClass* GetDialogWritingBkClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CDialogWritingBk::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dfw(CDialogWritingBk* self, CDataExchange* pDX)
+        internal unsafe static void DialogWritingBkDoDataExchange(CDialogWritingBk* self, CDataExchange* pDX)
         {
             return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDialogWritingBk::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dfx(CDialogWritingBk* self)
+        internal unsafe static AFX_MSGMAP* GetDialogWritingBkMessageMap(CDialogWritingBk* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -374,12 +375,12 @@ namespace ClientDll
 
         // public: virtual int __thiscall CDialogWritingBk::OnNcHitTest(class CPoint)
 
-        internal unsafe static int dgb(CDialogWritingBk* self, CPoint point)
+        internal unsafe static int DialogWritingBkOnNcHitTest(CDialogWritingBk* self, CPoint point)
         {
             uint hitTest;
             int result;
 
-            hitTest = (uint)dwv((CWnd*)self);
+            hitTest = (uint)WndDefault((CWnd*)self);
             result = 2;
             if (1 != hitTest)
             {
@@ -390,13 +391,13 @@ namespace ClientDll
 
         // protected: void __thiscall CDialogWritingBk::OnSize(unsigned int,int,int)
 
-        internal unsafe static void dgd(CDialogWritingBk* self, uint nType, int cx, int cy)
+        internal unsafe static void DialogWritingBkOnSize(CDialogWritingBk* self, uint nType, int cx, int cy)
         {
-            dwv((CWnd*)self);
+            WndDefault((CWnd*)self);
             return;
         }
 
-        internal unsafe static void dge(CDialogWritingBk* self, CWnd* pOldWnd)
+        internal unsafe static void DialogWritingBkOnSetFocus(CDialogWritingBk* self, CWnd* pOldWnd)
         {
             eaz((CWnd*)self, (CWnd*)pOldWnd);
             dxf(*(int*)((nint)self + 0x74));
@@ -425,23 +426,23 @@ namespace ClientDll
             return 1;
         }
 
-        internal unsafe static CRuntimeClass* dgl()
+        internal unsafe static CRuntimeClass* GetDialogXuekeDlgClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
-        internal unsafe static void dgp(CExplorer1_pen* self)
+        internal unsafe static void DestroyExplorerPenControl(CExplorer1_pen* self)
         {
-            dxx((CWnd*)self);
+            DestroyWnd((CWnd*)self);
             return;
         }
 
         // public: void __thiscall CDialogXuekeDlg::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dgs(CDialogXuekeDlg* self, CDataExchange* pDX)
+        internal unsafe static void DialogXuekeDlgDoDataExchange(CDialogXuekeDlg* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
             DDX_Control(pDX, 0xfe0, (CWnd*)((nint)self + 0x3d4));
@@ -451,7 +452,7 @@ namespace ClientDll
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDialogXuekeDlg::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dgt(CDialogXuekeDlg* self)
+        internal unsafe static AFX_MSGMAP* GetDialogXuekeDlgMessageMap(CDialogXuekeDlg* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -461,12 +462,12 @@ namespace ClientDll
 
         // public: virtual int __thiscall CDialogXuekeDlg::OnNcHitTest(class CPoint)
 
-        internal unsafe static int dhb(CDialogXuekeDlg* self, CPoint point)
+        internal unsafe static int DialogXuekeDlgOnNcHitTest(CDialogXuekeDlg* self, CPoint point)
         {
             uint hitTest;
             int result;
 
-            hitTest = (uint)dwv((CWnd*)self);
+            hitTest = (uint)WndDefault((CWnd*)self);
             result = 2;
             if (1 != hitTest)
             {
@@ -477,7 +478,7 @@ namespace ClientDll
 
         // public: virtual int __thiscall CDialogXuekeDlg::PreTranslateMessage(struct tagMSG *)
 
-        internal unsafe static int dhd(CDialogXuekeDlg* self, tagMSG* pMsg)
+        internal unsafe static int DialogXuekeDlgPreTranslateMessage(CDialogXuekeDlg* self, tagMSG* pMsg)
         {
             uint message;
             int result;
@@ -508,17 +509,17 @@ namespace ClientDll
             return result;
         }
 
-        internal unsafe static CRuntimeClass* dhe()
+        internal unsafe static CRuntimeClass* GetDisplayWndClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CDisplayWnd::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dhj(CDisplayWnd* self, CDataExchange* pDX)
+        internal unsafe static void DisplayWndDoDataExchange(CDisplayWnd* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0x274e, (CWnd*)((nint)self + 0x8c));
             DDX_Control(pDX, 0x1004, (CWnd*)((nint)self + 0x100));
@@ -528,7 +529,7 @@ namespace ClientDll
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDisplayWnd::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dhk(CDisplayWnd* self)
+        internal unsafe static AFX_MSGMAP* GetDisplayWndMessageMap(CDisplayWnd* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -541,7 +542,7 @@ namespace ClientDll
         /// repaints. It then posts 0x7e8 to the parent's wrapper window. Both the parent and its
         /// CWnd wrapper must exist.
         /// </summary>
-        internal unsafe static void dhn(CDisplayWnd* self, CWnd* pOldWnd)
+        internal unsafe static void DisplayWndOnSetFocus(CDisplayWnd* self, CWnd* pOldWnd)
         {
             eaz((CWnd*)self, (CWnd*)pOldWnd);
             g_hDisplayWnd = self;
@@ -553,9 +554,9 @@ namespace ClientDll
 
         // protected: void __thiscall CDisplayWnd::OnKillFocus(class CWnd *)
 
-        internal unsafe static void dho(CDisplayWnd* self, CWnd* pNewWnd)
+        internal unsafe static void DisplayWndOnKillFocus(CDisplayWnd* self, CWnd* pNewWnd)
         {
-            dwv((CWnd*)self);
+            WndDefault((CWnd*)self);
             *(int*)((nint)self + 0x74) = 0;
             InvalidateRect(*(int*)((nint)self + 0x20), 0, 1);
             return;
@@ -563,15 +564,15 @@ namespace ClientDll
 
         // protected: void __thiscall CDisplayWnd::OnLButtonDown(unsigned int,class CPoint)
 
-        internal unsafe static void dhq(CDisplayWnd* self, uint nFlags, CPoint point)
+        internal unsafe static void DisplayWndOnLButtonDown(CDisplayWnd* self, uint nFlags, CPoint point)
         {
-            dwv((CWnd*)self);
+            WndDefault((CWnd*)self);
             return;
         }
 
         // public: virtual int __thiscall CDisplayWnd::PreTranslateMessage(struct tagMSG *)
 
-        internal unsafe static int dhr(CDisplayWnd* self, tagMSG* pMsg)
+        internal unsafe static int DisplayWndPreTranslateMessage(CDisplayWnd* self, tagMSG* pMsg)
         {
             uint message;
             uint key;
@@ -599,9 +600,9 @@ namespace ClientDll
 
         // protected: void __thiscall CDisplayWnd::OnMouseMove(unsigned int,class CPoint)
 
-        internal unsafe static void dht(CDisplayWnd* self, uint nFlags, CPoint point)
+        internal unsafe static void DisplayWndOnMouseMove(CDisplayWnd* self, uint nFlags, CPoint point)
         {
-            dwv((CWnd*)self);
+            WndDefault((CWnd*)self);
             return;
         }
 
@@ -613,7 +614,7 @@ namespace ClientDll
 
         // public: __thiscall _bstr_t::_bstr_t(char *)
 
-        internal unsafe static _bstr_t* dhy(_bstr_t* self, char* text)
+        internal unsafe static _bstr_t* InitBstr(_bstr_t* self, char* text)
         {
             // HRESULT for out of memory, raised through _com_issue_error.
             const int E_OUTOFMEMORY = unchecked((int)0x8007000E);
@@ -667,14 +668,14 @@ namespace ClientDll
 
         // public: __thiscall _bstr_t::~_bstr_t(void)
 
-        internal unsafe static void dhz(_bstr_t* self)
+        internal unsafe static void DestroyBstr(_bstr_t* self)
         {
             _bstr_t.Data_t* data;
 
             data = *(_bstr_t.Data_t**)self;
             if (data != null)
             {
-                dia(data);
+                ReleaseBstrData(data);
                 *(int*)self = 0;
             }
             return;
@@ -682,7 +683,7 @@ namespace ClientDll
 
         // protected: long __thiscall _bstr_t::Data_t::Release(void)
 
-        internal unsafe static uint dia(_bstr_t.Data_t* self)
+        internal unsafe static uint ReleaseBstrData(_bstr_t.Data_t* self)
         {
             uint references;
             uint wideString;
@@ -708,17 +709,17 @@ namespace ClientDll
             return references;
         }
 
-        internal unsafe static CRuntimeClass* did()
+        internal unsafe static CRuntimeClass* GetDlgPlaybackClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CDlgPlayback::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dii(CDlgPlayback* self, CDataExchange* pDX)
+        internal unsafe static void DlgPlaybackDoDataExchange(CDlgPlayback* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0x1000, (CWnd*)((nint)self + 0xab8));
             return;
@@ -726,7 +727,7 @@ namespace ClientDll
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDlgPlayback::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dij(CDlgPlayback* self)
+        internal unsafe static AFX_MSGMAP* GetDlgPlaybackMessageMap(CDlgPlayback* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -736,15 +737,15 @@ namespace ClientDll
 
         // public: void __thiscall CDlgPlayback::OnSize(unsigned int,int,int)
 
-        internal unsafe static void dio(CDlgPlayback* self, uint nType, int cx, int cy)
+        internal unsafe static void DlgPlaybackOnSize(CDlgPlayback* self, uint nType, int cx, int cy)
         {
-            dwv((CWnd*)self);
+            WndDefault((CWnd*)self);
             return;
         }
 
         // public: virtual struct HBRUSH__ * __thiscall CDlgPlayback::OnCtlColor(class CDC *,class CWnd *,unsigned int)
 
-        internal unsafe static HBRUSH__* div(CDlgPlayback* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+        internal unsafe static HBRUSH__* DlgPlaybackOnCtlColor(CDlgPlayback* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
         {
             HBRUSH__* brushHandle;
             CBrush* brush;
@@ -762,17 +763,17 @@ namespace ClientDll
             return brushHandle;
         }
 
-        internal unsafe static CRuntimeClass* diy()
+        internal unsafe static CRuntimeClass* GetExplorerControlClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyi();
+            runtimeClass = GetWndClass();
             return runtimeClass;
         }
 
-        internal unsafe static void djd(CExplorer1* self)
+        internal unsafe static void DestroyExplorerControl(CExplorer1* self)
         {
-            dxx((CWnd*)self);
+            DestroyWnd((CWnd*)self);
             return;
         }
 
@@ -780,7 +781,7 @@ namespace ClientDll
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyi();
+            runtimeClass = GetWndClass();
             return runtimeClass;
         }
 
@@ -788,21 +789,21 @@ namespace ClientDll
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyi();
+            runtimeClass = GetWndClass();
             return runtimeClass;
         }
 
-        internal unsafe static CRuntimeClass* djj()
+        internal unsafe static CRuntimeClass* GetFrameDlgClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CFrameDlg::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void djo(CFrameDlg* self, CDataExchange* pDX)
+        internal unsafe static void FrameDlgDoDataExchange(CFrameDlg* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
             DDX_Control(pDX, 1, (CWnd*)((nint)self + 0x10c));
@@ -812,7 +813,7 @@ namespace ClientDll
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CFrameDlg::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* djp(CFrameDlg* self)
+        internal unsafe static AFX_MSGMAP* GetFrameDlgMessageMap(CFrameDlg* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -828,12 +829,12 @@ namespace ClientDll
 
         // public: virtual int __thiscall CFrameDlg::OnNcHitTest(class CPoint)
 
-        internal unsafe static int djw(CFrameDlg* self, CPoint point)
+        internal unsafe static int FrameDlgOnNcHitTest(CFrameDlg* self, CPoint point)
         {
             uint hitTest;
             int result;
 
-            hitTest = (uint)dwv((CWnd*)self);
+            hitTest = (uint)WndDefault((CWnd*)self);
             result = 2;
             if (1 != hitTest)
             {
@@ -844,7 +845,7 @@ namespace ClientDll
 
         // public: virtual int __thiscall CFrameDlg::PreTranslateMessage(struct tagMSG *)
 
-        internal unsafe static int dkh(CFrameDlg* self, tagMSG* pMsg)
+        internal unsafe static int FrameDlgPreTranslateMessage(CFrameDlg* self, tagMSG* pMsg)
         {
             uint message;
             int result;
@@ -885,7 +886,7 @@ namespace ClientDll
         /// Clears WS_HSCROLL and WS_VSCROLL from the create style before the window is created, so
         /// the frame never gets scroll bars.
         /// </summary>
-        internal unsafe static int dkj(CFrameDlg* self, tagCREATESTRUCTA* cs)
+        internal unsafe static int FrameDlgPreCreateWindow(CFrameDlg* self, tagCREATESTRUCTA* cs)
         {
             int result;
 
@@ -917,9 +918,9 @@ namespace ClientDll
         }
 
         /// <summary>
-        /// Same holder pattern, for g_pMymainpen. dnf dereferences this global.
+        /// Same holder pattern, for g_pMymainpen. MainDlgOnCommand dereferences this global.
         /// </summary>
-        internal unsafe static void dkz()
+        internal unsafe static void CreateMainPenHolder()
         {
             ee* instance;
             bool constructed;
@@ -952,24 +953,24 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static CRuntimeClass* dlc()
+        internal unsafe static CRuntimeClass* GetMainDlgClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CMainDlg::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dlh(CMainDlg* self, CDataExchange* pDX)
+        internal unsafe static void MainDlgDoDataExchange(CMainDlg* self, CDataExchange* pDX)
         {
             return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CMainDlg::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dli(CMainDlg* self)
+        internal unsafe static AFX_MSGMAP* GetMainDlgMessageMap(CMainDlg* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -1003,9 +1004,9 @@ namespace ClientDll
 
         // protected: void __thiscall CMainDlg::OnTimer(unsigned int)
 
-        internal unsafe static void dnb(CMainDlg* self, uint nIDEvent)
+        internal unsafe static void MainDlgOnTimer(CMainDlg* self, uint nIDEvent)
         {
-            dwv((CWnd*)self);
+            WndDefault((CWnd*)self);
             return;
         }
 
@@ -1014,7 +1015,7 @@ namespace ClientDll
         /// select eraser 1 or 2, and 0x21 erases the page. The chosen mode 1–3 is recorded at
         /// +0x124 after each call.
         /// </summary>
-        internal unsafe static int dnf(CMainDlg* self, uint wParam, int lParam)
+        internal unsafe static int MainDlgOnCommand(CMainDlg* self, uint wParam, int lParam)
         {
             GCHandle penHandle;
 
@@ -1048,7 +1049,7 @@ namespace ClientDll
 
         // public: virtual int __thiscall CMainDlg::PreTranslateMessage(struct tagMSG *)
 
-        internal unsafe static int doa(CMainDlg* self, tagMSG* pMsg)
+        internal unsafe static int MainDlgPreTranslateMessage(CMainDlg* self, tagMSG* pMsg)
         {
             uint message;
             int result;
@@ -1100,21 +1101,21 @@ namespace ClientDll
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyi();
+            runtimeClass = GetWndClass();
             return runtimeClass;
         }
 
-        internal unsafe static CRuntimeClass* dof()
+        internal unsafe static CRuntimeClass* GetPlayDialogClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CPlayDialog::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dok(CPlayDialog* self, CDataExchange* pDX)
+        internal unsafe static void PlayDialogDoDataExchange(CPlayDialog* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
             return;
@@ -1122,7 +1123,7 @@ namespace ClientDll
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CPlayDialog::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dol(CPlayDialog* self)
+        internal unsafe static AFX_MSGMAP* GetPlayDialogMessageMap(CPlayDialog* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -1135,7 +1136,7 @@ namespace ClientDll
         /// placed 3 pixels to the left so that its left edge is off screen. The state is then set
         /// to 2.
         /// </summary>
-        internal unsafe static void doq(CPlayDialog* self)
+        internal unsafe static void PlayDialogFillScreen(CPlayDialog* self)
         {
             int screenWidth;
             int screenHeight;
@@ -1162,7 +1163,7 @@ namespace ClientDll
 
         // protected: void __thiscall CPlayDialog::OnClose(void)
 
-        internal unsafe static void dou(CPlayDialog* self)
+        internal unsafe static void PlayDialogOnClose(CPlayDialog* self)
         {
             *(int*)((nint)self + 0xf8) = 1;
             UnregisterHotKey(*(int*)((nint)self + 0x20), 0x5006);
@@ -1175,20 +1176,20 @@ namespace ClientDll
 
         // protected: void __thiscall CPlayDialog::OnTimer(unsigned int)
 
-        internal unsafe static void dow(CPlayDialog* self, uint nIDEvent)
+        internal unsafe static void PlayDialogOnTimer(CPlayDialog* self, uint nIDEvent)
         {
-            // Only timer 1 drives dov. All timer IDs then reach dwv.
+            // Only timer 1 drives dov. All timer IDs then reach WndDefault.
             if (nIDEvent == 1)
             {
                 dov(self);
             }
-            dwv((CWnd*)self);
+            WndDefault((CWnd*)self);
             return;
         }
 
         // protected: virtual struct HBRUSH__ * __thiscall CPlayDialog::OnCtlColor(class CDC *,class CWnd *,unsigned int)
 
-        internal unsafe static HBRUSH__* doy(CPlayDialog* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+        internal unsafe static HBRUSH__* PlayDialogOnCtlColor(CPlayDialog* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
         {
             HBRUSH__* brushHandle;
             CBrush* brush;
@@ -1209,7 +1210,7 @@ namespace ClientDll
         /// <summary>
         /// Clears the variant in place, freeing any string or interface it holds.
         /// </summary>
-        internal unsafe static void dpe(ATL.CComVariant* self)
+        internal unsafe static void ClearVariant(ATL.CComVariant* self)
         {
             VariantClear((tagVARIANT*)self);
             return;
@@ -1218,7 +1219,7 @@ namespace ClientDll
         /// <summary>
         /// Same holder pattern, for g_pMyPrintsave.
         /// </summary>
-        internal unsafe static void dpf()
+        internal unsafe static void CreatePrintSaveHolder()
         {
             ee* instance;
             bool constructed;
@@ -1251,17 +1252,17 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static CRuntimeClass* dpg()
+        internal unsafe static CRuntimeClass* GetPrintSendDlgClass()
         {
             CRuntimeClass* runtimeClass;
 
-            runtimeClass = dyb();
+            runtimeClass = GetDialogClass();
             return runtimeClass;
         }
 
         // public: void __thiscall CPrintSendDlg::DoDataExchange(class CDataExchange *)
 
-        internal unsafe static void dpl(CPrintSendDlg* self, CDataExchange* pDX)
+        internal unsafe static void PrintSendDlgDoDataExchange(CPrintSendDlg* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0x1001, (CWnd*)((nint)self + 0x90));
             DDX_Control(pDX, 0x1013, (CWnd*)((nint)self + 0x104));
@@ -1276,7 +1277,7 @@ namespace ClientDll
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CPrintSendDlg::GetMessageMap(void)
 
-        internal unsafe static AFX_MSGMAP* dpm(CPrintSendDlg* self)
+        internal unsafe static AFX_MSGMAP* GetPrintSendDlgMessageMap(CPrintSendDlg* self)
         {
             AFX_MSGMAP* messageMap;
 
@@ -1294,7 +1295,7 @@ namespace ClientDll
         /// the mode (1–5). The mode is then stored at +0xfc. The 0 message must go first, and the
         /// pause keeps the two messages apart.
         /// </summary>
-        internal unsafe static void dpq(CPrintSendDlg* self)
+        internal unsafe static void PrintSendDlgSetMode1(CPrintSendDlg* self)
         {
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
             Sleep(200);
@@ -1303,7 +1304,7 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static void dpr(CPrintSendDlg* self)
+        internal unsafe static void PrintSendDlgSetMode2(CPrintSendDlg* self)
         {
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
             Sleep(200);
@@ -1312,7 +1313,7 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static void dps(CPrintSendDlg* self)
+        internal unsafe static void PrintSendDlgSetMode3(CPrintSendDlg* self)
         {
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
             Sleep(200);
@@ -1321,7 +1322,7 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static void dpt(CPrintSendDlg* self)
+        internal unsafe static void PrintSendDlgSetMode4(CPrintSendDlg* self)
         {
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
             Sleep(200);
@@ -1330,7 +1331,7 @@ namespace ClientDll
             return;
         }
 
-        internal unsafe static void dpu(CPrintSendDlg* self)
+        internal unsafe static void PrintSendDlgSetMode5(CPrintSendDlg* self)
         {
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 0, 0);
             Sleep(200);

@@ -15,7 +15,7 @@ namespace ClientTools
     public partial class CtrlPPT : Window
     {
         private Common common = new Common();
-        public const int WM_CLOSE = 0x10;
+        public const int VK_SHIFT = 0x10;
         public CtrlPPT()
         {
             InitializeComponent();
@@ -189,12 +189,11 @@ namespace ClientTools
                         break;
                     case "fullscreen":
                         SetForegroundWindow(pptptr);
-                        // WM_CLOSE is used only for its value 0x10, which as a virtual-key code is
-                        // Shift. Shift is held while 0x74 (F5) is pressed, so Shift+F5 starts the
-                        // show from the current slide.
-                        keybd_event(Convert.ToByte(WM_CLOSE), 0, 0, 0);
+                        // Shift is held while 0x74 (F5) is pressed, so Shift+F5 starts the show from
+                        // the current slide.
+                        keybd_event(Convert.ToByte(VK_SHIFT), 0, 0, 0);
                         keybd_event(Convert.ToByte(0x74), 0, 0, 0);
-                        keybd_event(Convert.ToByte(WM_CLOSE), 0, 0x2, 0);
+                        keybd_event(Convert.ToByte(VK_SHIFT), 0, 0x2, 0);
                         keybd_event(Convert.ToByte(0x74), 0, 0x2, 0);
 
                         break;

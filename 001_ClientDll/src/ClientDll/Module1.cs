@@ -46,17 +46,14 @@ namespace ClientDll
                 ButtonSetColor((CButtonST*)button, 3, 0x666464, 1);
                 ButtonSetColor((CButtonST*)button, 1, 0x666464, 1);
             }
-            return;
         }
 
         internal unsafe static void dee(CDialogToolSubject* self)
         {
-            return;
         }
 
         internal unsafe static void def(CDialogToolSubject* self)
         {
-            return;
         }
 
         /// <summary>
@@ -101,7 +98,6 @@ namespace ClientDll
             // The pointer and count are read again after the load branch, because deq may have
             // replaced them.
             SerializeClassInfoElements(archive, *(CLASSINFO**)((nint)self + 4), *(int*)((nint)self + 8));
-            return;
         }
 
         /// <summary>
@@ -159,7 +155,6 @@ namespace ClientDll
                     current = current + size;
                 }
             }
-            return;
         }
 
         /// <summary>
@@ -199,7 +194,6 @@ namespace ClientDll
                 }
             }
             g_pMyTwoSys = result;
-            return;
         }
 
         /// <summary>
@@ -236,15 +230,11 @@ namespace ClientDll
                 }
             }
             g_pMyWriting = result;
-            return;
         }
 
         internal unsafe static CRuntimeClass* GetDialogWritingClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CDialogWriting::DoDataExchange(class CDataExchange *)
@@ -257,32 +247,24 @@ namespace ClientDll
             DDX_Control(pDX, 0xfb8, (CWnd*)((nint)self + 0xbfc));
             DDX_Control(pDX, 0xfb9, (CWnd*)((nint)self + 0xedc));
             DDX_Control(pDX, 0xfdf, (CWnd*)((nint)self + 0x7c));
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDialogWriting::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetDialogWritingMessageMap(CDialogWriting* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dfc();
-            return messageMap;
+            return dfc();
         }
 
         // public: virtual struct HBRUSH__ * __thiscall CDialogWriting::OnCtlColor(class CDC *,class CWnd *,unsigned int)
 
         internal unsafe static HBRUSH__* DialogWritingOnCtlColor(CDialogWriting* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
         {
-            HBRUSH__* brushHandle;
-
-            brushHandle = dxu((CWnd*)self, (CDC*)pDC, (CWnd*)pWnd, nCtlColor);
-            return brushHandle;
+            return dxu((CWnd*)self, pDC, pWnd, nCtlColor);
         }
 
         internal unsafe static void dfm(CDialogWriting* self)
         {
-            return;
         }
 
         /// <summary>
@@ -345,32 +327,24 @@ namespace ClientDll
             ebt((CDialog*)self);
             Sleep(200);
             PostMessageA(*(int*)((nint)self + 0x20), 0xcfd, 0, 0);
-            return;
         }
 
         internal unsafe static CRuntimeClass* GetDialogWritingBkClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CDialogWritingBk::DoDataExchange(class CDataExchange *)
 
         internal unsafe static void DialogWritingBkDoDataExchange(CDialogWritingBk* self, CDataExchange* pDX)
         {
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDialogWritingBk::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetDialogWritingBkMessageMap(CDialogWritingBk* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dfy();
-            return messageMap;
+            return dfy();
         }
 
         // public: virtual int __thiscall CDialogWritingBk::OnNcHitTest(class CPoint)
@@ -394,14 +368,12 @@ namespace ClientDll
         internal unsafe static void DialogWritingBkOnSize(CDialogWritingBk* self, uint nType, int cx, int cy)
         {
             WndDefault((CWnd*)self);
-            return;
         }
 
         internal unsafe static void DialogWritingBkOnSetFocus(CDialogWritingBk* self, CWnd* pOldWnd)
         {
-            eaz((CWnd*)self, (CWnd*)pOldWnd);
+            eaz((CWnd*)self, pOldWnd);
             dxf(*(int*)((nint)self + 0x74));
-            return;
         }
 
         /// <summary>
@@ -428,16 +400,12 @@ namespace ClientDll
 
         internal unsafe static CRuntimeClass* GetDialogXuekeDlgClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         internal unsafe static void DestroyExplorerPenControl(CExplorer1_pen* self)
         {
             DestroyWnd((CWnd*)self);
-            return;
         }
 
         // public: void __thiscall CDialogXuekeDlg::DoDataExchange(class CDataExchange *)
@@ -447,17 +415,13 @@ namespace ClientDll
             DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
             DDX_Control(pDX, 0xfe0, (CWnd*)((nint)self + 0x3d4));
             DDX_Control(pDX, 1, (CWnd*)((nint)self + 0xec));
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDialogXuekeDlg::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetDialogXuekeDlgMessageMap(CDialogXuekeDlg* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dgu();
-            return messageMap;
+            return dgu();
         }
 
         // public: virtual int __thiscall CDialogXuekeDlg::OnNcHitTest(class CPoint)
@@ -511,10 +475,7 @@ namespace ClientDll
 
         internal unsafe static CRuntimeClass* GetDisplayWndClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CDisplayWnd::DoDataExchange(class CDataExchange *)
@@ -524,17 +485,13 @@ namespace ClientDll
             DDX_Control(pDX, 0x274e, (CWnd*)((nint)self + 0x8c));
             DDX_Control(pDX, 0x1004, (CWnd*)((nint)self + 0x100));
             DDX_Control(pDX, 0x1005, (CWnd*)((nint)self + 0x214));
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDisplayWnd::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetDisplayWndMessageMap(CDisplayWnd* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dhl();
-            return messageMap;
+            return dhl();
         }
 
         /// <summary>
@@ -544,12 +501,11 @@ namespace ClientDll
         /// </summary>
         internal unsafe static void DisplayWndOnSetFocus(CDisplayWnd* self, CWnd* pOldWnd)
         {
-            eaz((CWnd*)self, (CWnd*)pOldWnd);
+            eaz((CWnd*)self, pOldWnd);
             g_hDisplayWnd = self;
             *(int*)((nint)self + 0x74) = 1;
             InvalidateRect(*(int*)((nint)self + 0x20), 0, 1);
             PostMessageA(*(int*)((nint)dxc(GetParent(*(int*)((nint)self + 0x20))) + 0x20), 0x7e8, 0, 0);
-            return;
         }
 
         // protected: void __thiscall CDisplayWnd::OnKillFocus(class CWnd *)
@@ -559,7 +515,6 @@ namespace ClientDll
             WndDefault((CWnd*)self);
             *(int*)((nint)self + 0x74) = 0;
             InvalidateRect(*(int*)((nint)self + 0x20), 0, 1);
-            return;
         }
 
         // protected: void __thiscall CDisplayWnd::OnLButtonDown(unsigned int,class CPoint)
@@ -567,7 +522,6 @@ namespace ClientDll
         internal unsafe static void DisplayWndOnLButtonDown(CDisplayWnd* self, uint nFlags, CPoint point)
         {
             WndDefault((CWnd*)self);
-            return;
         }
 
         // public: virtual int __thiscall CDisplayWnd::PreTranslateMessage(struct tagMSG *)
@@ -603,13 +557,11 @@ namespace ClientDll
         internal unsafe static void DisplayWndOnMouseMove(CDisplayWnd* self, uint nFlags, CPoint point)
         {
             WndDefault((CWnd*)self);
-            return;
         }
 
         internal unsafe static void dhw(CDisplayWnd* self)
         {
             ebw((CWnd*)self);
-            return;
         }
 
         // public: __thiscall _bstr_t::_bstr_t(char *)
@@ -678,7 +630,6 @@ namespace ClientDll
                 ReleaseBstrData(data);
                 *(int*)self = 0;
             }
-            return;
         }
 
         // protected: long __thiscall _bstr_t::Data_t::Release(void)
@@ -711,10 +662,7 @@ namespace ClientDll
 
         internal unsafe static CRuntimeClass* GetDlgPlaybackClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CDlgPlayback::DoDataExchange(class CDataExchange *)
@@ -722,17 +670,13 @@ namespace ClientDll
         internal unsafe static void DlgPlaybackDoDataExchange(CDlgPlayback* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0x1000, (CWnd*)((nint)self + 0xab8));
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CDlgPlayback::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetDlgPlaybackMessageMap(CDlgPlayback* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dik();
-            return messageMap;
+            return dik();
         }
 
         // public: void __thiscall CDlgPlayback::OnSize(unsigned int,int,int)
@@ -740,7 +684,6 @@ namespace ClientDll
         internal unsafe static void DlgPlaybackOnSize(CDlgPlayback* self, uint nType, int cx, int cy)
         {
             WndDefault((CWnd*)self);
-            return;
         }
 
         // public: virtual struct HBRUSH__ * __thiscall CDlgPlayback::OnCtlColor(class CDC *,class CWnd *,unsigned int)
@@ -750,7 +693,7 @@ namespace ClientDll
             HBRUSH__* brushHandle;
             CBrush* brush;
 
-            dxu((CWnd*)self, (CDC*)pDC, (CWnd*)pWnd, nCtlColor);
+            dxu((CWnd*)self, pDC, pWnd, nCtlColor);
             brush = (CBrush*)((nint)self + 0xbc0);
             if (brush == null)
             {
@@ -765,40 +708,27 @@ namespace ClientDll
 
         internal unsafe static CRuntimeClass* GetExplorerControlClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetWndClass();
-            return runtimeClass;
+            return GetWndClass();
         }
 
         internal unsafe static void DestroyExplorerControl(CExplorer1* self)
         {
             DestroyWnd((CWnd*)self);
-            return;
         }
 
         internal unsafe static CRuntimeClass* dje()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetWndClass();
-            return runtimeClass;
+            return GetWndClass();
         }
 
         internal unsafe static CRuntimeClass* djh()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetWndClass();
-            return runtimeClass;
+            return GetWndClass();
         }
 
         internal unsafe static CRuntimeClass* GetFrameDlgClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CFrameDlg::DoDataExchange(class CDataExchange *)
@@ -808,17 +738,13 @@ namespace ClientDll
             DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
             DDX_Control(pDX, 1, (CWnd*)((nint)self + 0x10c));
             DDX_Control(pDX, 0x3fd, (CWnd*)((nint)self + 0x3ec));
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CFrameDlg::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetFrameDlgMessageMap(CFrameDlg* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = djq();
-            return messageMap;
+            return djq();
         }
 
         internal unsafe static int djr(CFrameDlg* self, uint wparam, int lparam)
@@ -879,7 +805,6 @@ namespace ClientDll
         internal unsafe static void dki(CFrameDlg* self)
         {
             eck((CWnd*)self);
-            return;
         }
 
         /// <summary>
@@ -897,24 +822,18 @@ namespace ClientDll
 
         // long __cdecl time(long *)
 
-        internal unsafe static long dkl(long* _Time)
+        internal unsafe static long time(long* _Time)
         {
             // Wraps the 64-bit time call. The result is returned as long, which is 64 bits in C#,
             // so nothing is truncated here.
-            long time;
-
-            time = (long)_time64(_Time);
-            return time;
+            return _time64(_Time);
         }
 
         // unsigned long __cdecl GetPrivateProfileString(char const *,char const *,char const *,char *,unsigned long,char const *)
 
         internal unsafe static uint GetPrivateProfileString(sbyte* lpAppName, sbyte* lpKeyName, sbyte* lpDefault, sbyte* lpReturnedString, uint nSize, sbyte* lpFileName)
         {
-            uint length;
-
-            length = GetPrivateProfileStringA((sbyte*)lpAppName, (sbyte*)lpKeyName, (sbyte*)lpDefault, (sbyte*)lpReturnedString, nSize, (sbyte*)lpFileName);
-            return length;
+            return GetPrivateProfileStringA(lpAppName, lpKeyName, lpDefault, lpReturnedString, nSize, lpFileName);
         }
 
         /// <summary>
@@ -950,32 +869,24 @@ namespace ClientDll
                 }
             }
             g_pMymainpen = result;
-            return;
         }
 
         internal unsafe static CRuntimeClass* GetMainDlgClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CMainDlg::DoDataExchange(class CDataExchange *)
 
         internal unsafe static void MainDlgDoDataExchange(CMainDlg* self, CDataExchange* pDX)
         {
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CMainDlg::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetMainDlgMessageMap(CMainDlg* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dlj();
-            return messageMap;
+            return dlj();
         }
 
         // int __cdecl senddata(unsigned int,char const *)
@@ -1007,7 +918,6 @@ namespace ClientDll
         internal unsafe static void MainDlgOnTimer(CMainDlg* self, uint nIDEvent)
         {
             WndDefault((CWnd*)self);
-            return;
         }
 
         /// <summary>
@@ -1091,26 +1001,17 @@ namespace ClientDll
 
         internal unsafe static int MessageBox(HWND__* hWnd, sbyte* lpText, sbyte* lpCaption, uint uType)
         {
-            int result;
-
-            result = MessageBoxA((HWND__*)hWnd, (sbyte*)lpText, (sbyte*)lpCaption, uType);
-            return result;
+            return MessageBoxA(hWnd, lpText, lpCaption, uType);
         }
 
         internal unsafe static CRuntimeClass* doc()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetWndClass();
-            return runtimeClass;
+            return GetWndClass();
         }
 
         internal unsafe static CRuntimeClass* GetPlayDialogClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CPlayDialog::DoDataExchange(class CDataExchange *)
@@ -1118,17 +1019,13 @@ namespace ClientDll
         internal unsafe static void PlayDialogDoDataExchange(CPlayDialog* self, CDataExchange* pDX)
         {
             DDX_Control(pDX, 0xd3, (CWnd*)((nint)self + 0x74));
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CPlayDialog::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetPlayDialogMessageMap(CPlayDialog* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dom();
-            return messageMap;
+            return dom();
         }
 
         /// <summary>
@@ -1158,7 +1055,6 @@ namespace ClientDll
             dxn((CWnd*)((nint)self + 0x74), -3, 0, screenWidth, screenHeight, 1);
             *(int*)((nint)self + 0xf8) = 2;
             dwx((CWnd*)self, 0);
-            return;
         }
 
         // protected: void __thiscall CPlayDialog::OnClose(void)
@@ -1171,7 +1067,6 @@ namespace ClientDll
             *(sbyte*)((nint)dxc(GetParent(*(int*)((nint)self + 0x20))) + 0x440) = 0;
             *(sbyte*)((nint)self + 0xf4) = 0;
             ebb((CDialog*)self);
-            return;
         }
 
         // protected: void __thiscall CPlayDialog::OnTimer(unsigned int)
@@ -1184,7 +1079,6 @@ namespace ClientDll
                 dov(self);
             }
             WndDefault((CWnd*)self);
-            return;
         }
 
         // protected: virtual struct HBRUSH__ * __thiscall CPlayDialog::OnCtlColor(class CDC *,class CWnd *,unsigned int)
@@ -1194,7 +1088,7 @@ namespace ClientDll
             HBRUSH__* brushHandle;
             CBrush* brush;
 
-            dxu((CWnd*)self, (CDC*)pDC, (CWnd*)pWnd, nCtlColor);
+            dxu((CWnd*)self, pDC, pWnd, nCtlColor);
             brush = (CBrush*)((nint)self + 0xec);
             if (brush == null)
             {
@@ -1213,7 +1107,6 @@ namespace ClientDll
         internal unsafe static void ClearVariant(ATL.CComVariant* self)
         {
             VariantClear((tagVARIANT*)self);
-            return;
         }
 
         /// <summary>
@@ -1249,15 +1142,11 @@ namespace ClientDll
                 }
             }
             g_pMyPrintsave = result;
-            return;
         }
 
         internal unsafe static CRuntimeClass* GetPrintSendDlgClass()
         {
-            CRuntimeClass* runtimeClass;
-
-            runtimeClass = GetDialogClass();
-            return runtimeClass;
+            return GetDialogClass();
         }
 
         // public: void __thiscall CPrintSendDlg::DoDataExchange(class CDataExchange *)
@@ -1272,22 +1161,17 @@ namespace ClientDll
             DDX_Control(pDX, 0x1017, (CWnd*)((nint)self + 0xc84));
             DDX_Control(pDX, 0x1018, (CWnd*)((nint)self + 0xf64));
             DDX_Control(pDX, 0x101c, (CWnd*)((nint)self + 0x124c));
-            return;
         }
 
         // protected: virtual struct AFX_MSGMAP * __thiscall CPrintSendDlg::GetMessageMap(void)
 
         internal unsafe static AFX_MSGMAP* GetPrintSendDlgMessageMap(CPrintSendDlg* self)
         {
-            AFX_MSGMAP* messageMap;
-
-            messageMap = dpn();
-            return messageMap;
+            return dpn();
         }
 
         internal unsafe static void dpp(CPrintSendDlg* self)
         {
-            return;
         }
 
         /// <summary>
@@ -1301,7 +1185,6 @@ namespace ClientDll
             Sleep(200);
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 1, 0);
             *(int*)((nint)self + 0xfc) = 1;
-            return;
         }
 
         internal unsafe static void PrintSendDlgSetMode2(CPrintSendDlg* self)
@@ -1310,7 +1193,6 @@ namespace ClientDll
             Sleep(200);
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 2, 0);
             *(int*)((nint)self + 0xfc) = 2;
-            return;
         }
 
         internal unsafe static void PrintSendDlgSetMode3(CPrintSendDlg* self)
@@ -1319,7 +1201,6 @@ namespace ClientDll
             Sleep(200);
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 3, 0);
             *(int*)((nint)self + 0xfc) = 3;
-            return;
         }
 
         internal unsafe static void PrintSendDlgSetMode4(CPrintSendDlg* self)
@@ -1328,7 +1209,6 @@ namespace ClientDll
             Sleep(200);
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 4, 0);
             *(int*)((nint)self + 0xfc) = 4;
-            return;
         }
 
         internal unsafe static void PrintSendDlgSetMode5(CPrintSendDlg* self)
@@ -1337,7 +1217,6 @@ namespace ClientDll
             Sleep(200);
             PostMessageA(*(int*)((nint)self + 0x100), 0xcd2, 5, 0);
             *(int*)((nint)self + 0xfc) = 5;
-            return;
         }
 
     }

@@ -11,7 +11,7 @@ internal partial class Module1
     internal static unsafe bool StringEquals(ATL.ao* str1, sbyte* psz2)
     {
         // A zero result from dwn means the strings are equal.
-        return (byte)(dwn(str1, psz2) == 0 ? 1 : 0) != 0;
+        return dwn(str1, psz2) == 0;
     }
 
     internal static unsafe CWnd* GetDesktopWnd()
@@ -256,9 +256,9 @@ internal partial class Module1
         {
             byte blue, green;
             byte red = (byte)col;
-            green = (byte)((uint)(ushort)col >> 8);
+            green = (byte)(col >> 8);
             blue = (byte)(col >> 16);
-            col = (((uint)((255 - blue) * factor + (uint)blue) & 255u) << 8 | (uint)((255 - green) * factor + (uint)green) & 255u) << 8 | (uint)((255 - red) * factor + (uint)red) & 255u;
+            col = (((uint)((255 - blue) * factor + blue) & 255u) << 8 | (uint)((255 - green) * factor + green) & 255u) << 8 | (uint)((255 - red) * factor + red) & 255u;
         }
 
         return col;

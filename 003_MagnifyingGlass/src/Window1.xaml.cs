@@ -53,11 +53,9 @@ namespace MagnifyingGlass
 
                 Canvas.SetLeft(imageDemo, 0);
                 Canvas.SetTop(imageDemo, 0);
-                BitmapSource bitmapSource = CopyScreen();//Device해상도의 스크린 캡쳐
-                imageDemo.Source = bitmapSource;
+                imageDemo.Source = CopyScreen();//Device해상도의 스크린 캡쳐
 
-                Thickness m = new Thickness(0, 0, 0, 0);
-                imageDemo.Margin = m;
+                imageDemo.Margin = new Thickness(0, 0, 0, 0);
                 this.Left = 0;
                 this.Top = 0;
                 this.Width = ScreenSize.Width / ((dpi.dpiw) / 96f);
@@ -82,10 +80,9 @@ namespace MagnifyingGlass
                 if (imageDemo.IsHitTestVisible) //돋보기 호출이 가능하면
                 {
                     //Visual Brush 레이아웃을 결정 하는 Rect 다각형 선언.
-                    Rect rect = new Rect();
                     // The Viewbox starts at 100x100 while the lens is 200x200, so the capture is
                     // drawn at twice its size.
-                    rect = vb.Viewbox;
+                    Rect rect = vb.Viewbox;
                     double w = rect.Width / 2;
                     double h = rect.Height / 2;
                     // Centring the Viewbox on the cursor puts the magnified area right under the
@@ -245,8 +242,7 @@ namespace MagnifyingGlass
 
                                     // The Viewbox is shifted by the same offset as the lens, so
                                     // the lens keeps showing what lies beneath it.
-                                    Rect rect = new Rect();
-                                    rect = vb.Viewbox;
+                                    Rect rect = vb.Viewbox;
 
                                     rect.X = rect.X + offsetX;
                                     rect.Y = rect.Y + offsetY;
@@ -322,7 +318,6 @@ namespace MagnifyingGlass
                 oldpt = e.GetPosition(null);
 
                 g_bmouseDownFlag = true;
-                return;
             }
 
         }
@@ -332,8 +327,6 @@ namespace MagnifyingGlass
             // Releasing the left button ends a lens drag even when the release happens over the
             // image.
             g_bmouseDownFlag = false;//업에서 g_bmouseDownFlag 마우스 다운 플래그 초기화 
-
-            return;
         }
 
 
@@ -354,8 +347,6 @@ namespace MagnifyingGlass
         private void imageDemo_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
             g_bmouseDownFlag = false;
-
-            return;
         }
 
         private void Image_1_MouseRightButtonUp(object sender, MouseButtonEventArgs e)

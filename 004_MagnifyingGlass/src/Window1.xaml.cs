@@ -37,10 +37,10 @@ namespace MagnifyingGlass
         static Window1()
         {
             // CopyScreen sizes its capture bitmap from this value, not from ScreenSize.
-            DevSize = ((System.Drawing.Size)Common.GetDeviceCaps());
+            DevSize = Common.GetDeviceCaps();
             System.Drawing.Rectangle rec = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
             // Primary screen size in pixels. The overlay covers only the primary screen.
-            ScreenSize = new Size((double)rec.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
+            ScreenSize = new Size(rec.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
         }
 
         public Window1()
@@ -51,31 +51,29 @@ namespace MagnifyingGlass
                 this.Topmost = true;
                 // Screen bounds are in pixels while WPF sizes are in 1/96-inch units. At 144 dpi a
                 // 1920-pixel width becomes 1920 / 1.5 = 1280.
-                this.Width = ScreenSize.Width / ((float)dpi.dpiw / (float)96.0);
-                this.Height = ScreenSize.Height / ((float)dpi.dpih / (float)96.0);
-                mainGrid.Width = ScreenSize.Width / ((float)dpi.dpiw / (float)96.0);
-                mainGrid.Height = ScreenSize.Height / ((float)dpi.dpih / (float)96.0);
-                StackPannel.Width = ScreenSize.Width / ((float)dpi.dpiw / (float)96.0);
-                StackPannel.Height = ScreenSize.Height / ((float)dpi.dpih / (float)96.0);
-                imageDemo.Width = ScreenSize.Width / ((float)dpi.dpiw / (float)96.0);
-                imageDemo.Height = ScreenSize.Height / ((float)dpi.dpih / (float)96.0);
-                ScreenBg.Width = ScreenSize.Width / ((float)dpi.dpiw / (float)96.0);
-                ScreenBg.Height = ScreenSize.Height / ((float)dpi.dpih / (float)96.0);
+                this.Width = ScreenSize.Width / (dpi.dpiw / 96f);
+                this.Height = ScreenSize.Height / (dpi.dpih / 96f);
+                mainGrid.Width = ScreenSize.Width / (dpi.dpiw / 96f);
+                mainGrid.Height = ScreenSize.Height / (dpi.dpih / 96f);
+                StackPannel.Width = ScreenSize.Width / (dpi.dpiw / 96f);
+                StackPannel.Height = ScreenSize.Height / (dpi.dpih / 96f);
+                imageDemo.Width = ScreenSize.Width / (dpi.dpiw / 96f);
+                imageDemo.Height = ScreenSize.Height / (dpi.dpih / 96f);
+                ScreenBg.Width = ScreenSize.Width / (dpi.dpiw / 96f);
+                ScreenBg.Height = ScreenSize.Height / (dpi.dpih / 96f);
 
                 Canvas.SetLeft(imageDemo, 0);
                 Canvas.SetTop(imageDemo, 0);
-                BitmapSource screen = CopyScreen();
-                imageDemo.Source = screen;
-                Thickness t = new Thickness(0, 0, 0, 0);
-                imageDemo.Margin = t;
+                imageDemo.Source = CopyScreen();
+                imageDemo.Margin = new Thickness(0, 0, 0, 0);
                 this.Left = 0;
                 this.Top = 0;
-                this.Width = ScreenSize.Width / ((float)dpi.dpiw / (float)96.0);
-                this.Height = ScreenSize.Height / ((float)dpi.dpih / (float)96.0);
+                this.Width = ScreenSize.Width / (dpi.dpiw / 96f);
+                this.Height = ScreenSize.Height / (dpi.dpih / 96f);
                 Point pt = new Point();
                 // The cursor position is in pixels, so it is divided by the same scale as the sizes.
-                pt.X = System.Windows.Forms.Control.MousePosition.X / ((float)dpi.dpiw / (float)96.0);
-                pt.Y = System.Windows.Forms.Control.MousePosition.Y / ((float)dpi.dpih / (float)96.0);
+                pt.X = System.Windows.Forms.Control.MousePosition.X / (dpi.dpiw / 96f);
+                pt.Y = System.Windows.Forms.Control.MousePosition.Y / (dpi.dpih / 96f);
                 Canvas.SetLeft(magnifierCanvas, pt.X - magnifierEllipse.Width / 2);
                 Canvas.SetTop(magnifierCanvas, pt.Y - magnifierEllipse.Height / 2);
                 vb = magnifierEllipse.Fill as VisualBrush;
@@ -137,8 +135,7 @@ namespace MagnifyingGlass
                     IntPtr hBitmap = bmp.GetHbitmap();
                     try
                     {
-                        var bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                        return bmpSrc;
+                        return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     }
                     finally
                     {
@@ -161,8 +158,7 @@ namespace MagnifyingGlass
                     IntPtr hBitmap = bmp.GetHbitmap();
                     try
                     {
-                        var bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                        return bmpSrc;
+                        return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     }
                     finally
                     {

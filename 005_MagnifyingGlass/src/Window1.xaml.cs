@@ -65,11 +65,9 @@ public Window1()
 								// The capture uses DevSize rather than ScreenSize, and imageDemo
 								// stretches it to fill the window, so the screenshot lines up with
 								// the window at any scale.
-								BitmapSource _bitmap = CopyScreen();
-	       imageDemo.Source = _bitmap;
+	       imageDemo.Source = CopyScreen();
 
-				Thickness thicknessimg = new System.Windows.Thickness(0, 0, 0, 0);
-						imageDemo.Margin = thicknessimg;
+						imageDemo.Margin = new System.Windows.Thickness(0, 0, 0, 0);
 
 						this.Left = 0;
 						this.Top = 0;

@@ -101,11 +101,11 @@ namespace ClientTools
                 if (isInit) { break; }
                 Thread.Sleep(1000);
                 DateTime now = DateTime.Now;
-                TimeSpan Subtraction = (now - start);
-                if (Subtraction.TotalSeconds > 10)
+                TimeSpan elapsed = now - start;
+                if (elapsed.TotalSeconds > 10)
                 {
-                    string test = AppDomain.CurrentDomain.BaseDirectory;
-                    System.Diagnostics.Process.Start(test + "LanrabexClientTools.exe");
+                    string appPath = AppDomain.CurrentDomain.BaseDirectory;
+                    System.Diagnostics.Process.Start(appPath + "LanrabexClientTools.exe");
                     break;
                 }
             }
@@ -203,10 +203,8 @@ namespace ClientTools
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             xrimage.Source = new BitmapImage(new Uri(@"\image\03_xr.bmp", UriKind.Relative));
-                            BitmapImage dtimage1 = new BitmapImage(new Uri(@"\image\04_by.bmp", UriKind.Relative));
-                            byimage.Source = dtimage1;
-                            BitmapImage dtimage0 = new BitmapImage(new Uri(@"\image\02_qd.bmp", UriKind.Relative));
-                            qdimage.Source = dtimage0;
+                            byimage.Source = new BitmapImage(new Uri(@"\image\04_by.bmp", UriKind.Relative));
+                            qdimage.Source = new BitmapImage(new Uri(@"\image\02_qd.bmp", UriKind.Relative));
                         }));
                         loginState = logflag;
                     }
@@ -214,12 +212,9 @@ namespace ClientTools
                     {
                         this.Dispatcher.Invoke(new Action(() =>
                         {
-                            BitmapImage bmpimage2 = new BitmapImage(new Uri(@"\image\03_xr_bmp.bmp", UriKind.Relative));
-                            xrimage.Source = bmpimage2;
-                            BitmapImage dtimage1 = new BitmapImage(new Uri(@"\image\04_by_bmp.bmp", UriKind.Relative));
-                            byimage.Source = dtimage1;
-                            BitmapImage dtimage0 = new BitmapImage(new Uri(@"\image\02_qd_bmp.bmp", UriKind.Relative));
-                            qdimage.Source = dtimage0;
+                            xrimage.Source = new BitmapImage(new Uri(@"\image\03_xr_bmp.bmp", UriKind.Relative));
+                            byimage.Source = new BitmapImage(new Uri(@"\image\04_by_bmp.bmp", UriKind.Relative));
+                            qdimage.Source = new BitmapImage(new Uri(@"\image\02_qd_bmp.bmp", UriKind.Relative));
                         }));
                         loginState = logflag;
                     }
@@ -233,16 +228,14 @@ namespace ClientTools
                                 mainwindows.Left = -76;
                                 mainwindows.Top = (SystemParameters.PrimaryScreenHeight - this.Height) / 2;
 
-                                BitmapImage resetImage = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
-                                backimage.Source = resetImage;
+                                backimage.Source = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
                             }
                             else
                             {
                                 mainwindows.Left = SystemParameters.PrimaryScreenWidth - 25;
                                 mainwindows.Top = (SystemParameters.PrimaryScreenHeight - this.Height) / 2;
 
-                                BitmapImage resetImage = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
-                                backimage.Source = resetImage;
+                                backimage.Source = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
                             }
                         }));
                     }
@@ -267,8 +260,7 @@ namespace ClientTools
                                 }
                                 mainwindows.Top = (SystemParameters.PrimaryScreenHeight - this.Height) / 2;
 
-                                BitmapImage resetImage = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
-                                backimage.Source = resetImage;
+                                backimage.Source = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
                             }
                             else
                             {
@@ -285,8 +277,7 @@ namespace ClientTools
                                 }
                                 mainwindows.Top = (SystemParameters.PrimaryScreenHeight - this.Height) / 2;
 
-                                BitmapImage resetImage = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
-                                backimage.Source = resetImage;
+                                backimage.Source = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
                             }
                         }));
                     }
@@ -308,60 +299,36 @@ namespace ClientTools
                 this.DragMove();
                 if (Left < SystemParameters.PrimaryScreenWidth / 2)
                 {
-                    BitmapImage resetImage = new BitmapImage(new Uri(@"\image\bg_left.png", UriKind.Relative));
-                    backimage.Source = resetImage;
+                    backimage.Source = new BitmapImage(new Uri(@"\image\bg_left.png", UriKind.Relative));
 
                     // On the left half the icons shift to x = -25 so they sit against the left
                     // edge of the window. On the right half x = 23 is the same layout as the XAML.
                     // The vertical margins are unchanged and step 58 pixels per icon.
-                    Thickness dtposition = new Thickness(-25, -109, 0, 413);
-                    Thickness qdposition = new Thickness(-25, -51, 0, 355);
-                    Thickness xrposition = new Thickness(-25, 7, 0, 297);
-                    Thickness byposition = new Thickness(-25, 65, 0, 239);
-                    Thickness sxposition = new Thickness(-25, 123, 0, 181);
-                    Thickness gjposition = new Thickness(-25, 181, 0, 123);
-                    Thickness scposition = new Thickness(-25, 239, 0, 65);
-                    Thickness xlposition = new Thickness(-25, 297, 0, 7);
-                    Thickness qhposition = new Thickness(-25, 355, 0, -51);
-                    Thickness xtposition = new Thickness(-25, 413, 0, -109);
-
-                    dtimage.Margin = dtposition;
-                    qdimage.Margin = qdposition;
-                    xrimage.Margin = xrposition;
-                    byimage.Margin = byposition;
-                    sximage.Margin = sxposition;
-                    gjimage.Margin = gjposition;
-                    scimage.Margin = scposition;
-                    xlimage.Margin = xlposition;
-                    qhimage.Margin = qhposition;
-                    xtimage.Margin = xtposition;
+                    dtimage.Margin = new Thickness(-25, -109, 0, 413);
+                    qdimage.Margin = new Thickness(-25, -51, 0, 355);
+                    xrimage.Margin = new Thickness(-25, 7, 0, 297);
+                    byimage.Margin = new Thickness(-25, 65, 0, 239);
+                    sximage.Margin = new Thickness(-25, 123, 0, 181);
+                    gjimage.Margin = new Thickness(-25, 181, 0, 123);
+                    scimage.Margin = new Thickness(-25, 239, 0, 65);
+                    xlimage.Margin = new Thickness(-25, 297, 0, 7);
+                    qhimage.Margin = new Thickness(-25, 355, 0, -51);
+                    xtimage.Margin = new Thickness(-25, 413, 0, -109);
                 }
                 else
                 {
-                    Thickness dtposition = new Thickness(23, -109, 0, 413);
-                    Thickness qdposition = new Thickness(23, -51, 0, 355);
-                    Thickness xrposition = new Thickness(23, 7, 0, 297);
-                    Thickness byposition = new Thickness(23, 65, 0, 239);
-                    Thickness sxposition = new Thickness(23, 123, 0, 181);
-                    Thickness gjposition = new Thickness(23, 181, 0, 123);
-                    Thickness scposition = new Thickness(23, 239, 0, 65);
-                    Thickness xlposition = new Thickness(23, 297, 0, 7);
-                    Thickness qhposition = new Thickness(23, 355, 0, -51);
-                    Thickness xtposition = new Thickness(23, 413, 0, -109);
+                    dtimage.Margin = new Thickness(23, -109, 0, 413);
+                    qdimage.Margin = new Thickness(23, -51, 0, 355);
+                    xrimage.Margin = new Thickness(23, 7, 0, 297);
+                    byimage.Margin = new Thickness(23, 65, 0, 239);
+                    sximage.Margin = new Thickness(23, 123, 0, 181);
+                    gjimage.Margin = new Thickness(23, 181, 0, 123);
+                    scimage.Margin = new Thickness(23, 239, 0, 65);
+                    xlimage.Margin = new Thickness(23, 297, 0, 7);
+                    qhimage.Margin = new Thickness(23, 355, 0, -51);
+                    xtimage.Margin = new Thickness(23, 413, 0, -109);
 
-                    dtimage.Margin = dtposition;
-                    qdimage.Margin = qdposition;
-                    xrimage.Margin = xrposition;
-                    byimage.Margin = byposition;
-                    sximage.Margin = sxposition;
-                    gjimage.Margin = gjposition;
-                    scimage.Margin = scposition;
-                    xlimage.Margin = xlposition;
-                    qhimage.Margin = qhposition;
-                    xtimage.Margin = xtposition;
-
-                    BitmapImage resetImage = new BitmapImage(new Uri(@"\image\bg_right.png", UriKind.Relative));
-                    backimage.Source = resetImage;
+                    backimage.Source = new BitmapImage(new Uri(@"\image\bg_right.png", UriKind.Relative));
                 }
 
                 // Keeps at least 37 pixels of the window above the bottom of the work area.
@@ -380,8 +347,7 @@ namespace ClientTools
                         Top = SystemParameters.PrimaryScreenHeight - 394;
                     }
 
-                    BitmapImage resetImage = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
-                    backimage.Source = resetImage;
+                    backimage.Source = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
                 }
                 if (Left < 0)
                 {
@@ -392,8 +358,7 @@ namespace ClientTools
                         Top = SystemParameters.PrimaryScreenHeight - 394;
                     }
 
-                    BitmapImage resetImage = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
-                    backimage.Source = resetImage;
+                    backimage.Source = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
                 }
             }
         }
@@ -410,22 +375,19 @@ namespace ClientTools
             if (Left == SystemParameters.PrimaryScreenWidth - 25)
             {
                 Left = SystemParameters.PrimaryScreenWidth - this.Width;
-                BitmapImage resetImage = new BitmapImage(new Uri(@"\image\bg_right.png", UriKind.Relative));
-                backimage.Source = resetImage;
+                backimage.Source = new BitmapImage(new Uri(@"\image\bg_right.png", UriKind.Relative));
             }
             else if (Left == 25 - this.Width)
             {
                 Left = 0;
-                BitmapImage resetImage = new BitmapImage(new Uri(@"\image\bg_left.png", UriKind.Relative));
-                backimage.Source = resetImage;
+                backimage.Source = new BitmapImage(new Uri(@"\image\bg_left.png", UriKind.Relative));
             }
             else if (Left < SystemParameters.PrimaryScreenWidth / 2)
             {
                 if (point.X > this.Width - 25)
                 {
                     Left = -76;
-                    BitmapImage resetImage = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
-                    backimage.Source = resetImage;
+                    backimage.Source = new BitmapImage(new Uri(@"\image\left.png", UriKind.Relative));
                 }
             }
             else
@@ -433,8 +395,7 @@ namespace ClientTools
                 if (point.X < 25)
                 {
                     Left = SystemParameters.PrimaryScreenWidth - 25;
-                    BitmapImage resetImage = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
-                    backimage.Source = resetImage;
+                    backimage.Source = new BitmapImage(new Uri(@"\image\right.png", UriKind.Relative));
                 }
             }
         }
@@ -445,58 +406,48 @@ namespace ClientTools
         /// </summary>
         private void dtimage_MouseEnter(object sender, MouseEventArgs e)
         {
-            System.Windows.Controls.Image dtimage = sender as System.Windows.Controls.Image;
-            string name = dtimage.Name;
+            System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+            string name = image.Name;
             switch (name)
             {
                 case "dtimage":
-                    BitmapImage img1 = new BitmapImage(new Uri(@"\image\01_hdt.bmp", UriKind.Relative));
-                    dtimage.Source = img1;
+                    dtimage.Source = new BitmapImage(new Uri(@"\image\01_hdt.bmp", UriKind.Relative));
                     break;
                 case "qdimage":
                     if (loginState == 1)
                     {
-                        BitmapImage img2 = new BitmapImage(new Uri(@"\image\02_hqd.bmp", UriKind.Relative));
-                        qdimage.Source = img2;
+                        qdimage.Source = new BitmapImage(new Uri(@"\image\02_hqd.bmp", UriKind.Relative));
                     }
                     break;
                 case "xrimage":
                     if (loginState == 1)
                     {
-                        BitmapImage img3 = new BitmapImage(new Uri(@"\image\03_hxr.bmp", UriKind.Relative));
-                        xrimage.Source = img3;
+                        xrimage.Source = new BitmapImage(new Uri(@"\image\03_hxr.bmp", UriKind.Relative));
                     }
                     break;
                 case "byimage":
                     if (loginState == 1)
                     {
-                        BitmapImage img4 = new BitmapImage(new Uri(@"\image\04_hby.bmp", UriKind.Relative));
-                        byimage.Source = img4;
+                        byimage.Source = new BitmapImage(new Uri(@"\image\04_hby.bmp", UriKind.Relative));
                     }
                     break;
                 case "sximage":
-                    BitmapImage img5 = new BitmapImage(new Uri(@"\image\05_hwrite.bmp", UriKind.Relative));
-                    sximage.Source = img5;
+                    sximage.Source = new BitmapImage(new Uri(@"\image\05_hwrite.bmp", UriKind.Relative));
                     break;
                 case "gjimage":
-                    BitmapImage img6 = new BitmapImage(new Uri(@"\image\06_hxkgj.bmp", UriKind.Relative));
-                    gjimage.Source = img6;
+                    gjimage.Source = new BitmapImage(new Uri(@"\image\06_hxkgj.bmp", UriKind.Relative));
                     break;
                 case "scimage":
-                    BitmapImage img7 = new BitmapImage(new Uri(@"\image\07_hkjsc.bmp", UriKind.Relative));
-                    scimage.Source = img7;
+                    scimage.Source = new BitmapImage(new Uri(@"\image\07_hkjsc.bmp", UriKind.Relative));
                     break;
                 case "xlimage":
-                    BitmapImage img8 = new BitmapImage(new Uri(@"\image\08_hkjxl.bmp", UriKind.Relative));
-                    xlimage.Source = img8;
+                    xlimage.Source = new BitmapImage(new Uri(@"\image\08_hkjxl.bmp", UriKind.Relative));
                     break;
                 case "qhimage":
-                    BitmapImage img9 = new BitmapImage(new Uri(@"\image\09_hqh.bmp", UriKind.Relative));
-                    qhimage.Source = img9;
+                    qhimage.Source = new BitmapImage(new Uri(@"\image\09_hqh.bmp", UriKind.Relative));
                     break;
                 case "xtimage":
-                    BitmapImage img10 = new BitmapImage(new Uri(@"\image\10_hxt.bmp", UriKind.Relative));
-                    xtimage.Source = img10;
+                    xtimage.Source = new BitmapImage(new Uri(@"\image\10_hxt.bmp", UriKind.Relative));
                     break;
             }
         }
@@ -507,58 +458,48 @@ namespace ClientTools
         /// </summary>
         private void dtimage_MouseLeave(object sender, MouseEventArgs e)
         {
-            System.Windows.Controls.Image dtimage = sender as System.Windows.Controls.Image;
-            string name = dtimage.Name;
+            System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+            string name = image.Name;
             switch (name)
             {
                 case "dtimage":
-                    BitmapImage bimg = new BitmapImage(new Uri(@"\image\01_dt.bmp", UriKind.Relative));
-                    dtimage.Source = bimg;
+                    dtimage.Source = new BitmapImage(new Uri(@"\image\01_dt.bmp", UriKind.Relative));
                     break;
                 case "qdimage":
                     if (loginState == 1)
                     {
-                        BitmapImage bimg2 = new BitmapImage(new Uri(@"\image\02_qd.bmp", UriKind.Relative));
-                        qdimage.Source = bimg2;
+                        qdimage.Source = new BitmapImage(new Uri(@"\image\02_qd.bmp", UriKind.Relative));
                     }
                     break;
                 case "xrimage":
                     if (loginState == 1)
                     {
-                        BitmapImage bimg3 = new BitmapImage(new Uri(@"\image\03_xr.bmp", UriKind.Relative));
-                        xrimage.Source = bimg3;
+                        xrimage.Source = new BitmapImage(new Uri(@"\image\03_xr.bmp", UriKind.Relative));
                     }
                     break;
                 case "byimage":
                     if (loginState == 1)
                     {
-                        BitmapImage bimg4 = new BitmapImage(new Uri(@"\image\04_by.bmp", UriKind.Relative));
-                        byimage.Source = bimg4;
+                        byimage.Source = new BitmapImage(new Uri(@"\image\04_by.bmp", UriKind.Relative));
                     }
                     break;
                 case "sximage":
-                    BitmapImage bimg5 = new BitmapImage(new Uri(@"\image\05_write.bmp", UriKind.Relative));
-                    sximage.Source = bimg5;
+                    sximage.Source = new BitmapImage(new Uri(@"\image\05_write.bmp", UriKind.Relative));
                     break;
                 case "gjimage":
-                    BitmapImage bimg6 = new BitmapImage(new Uri(@"\image\06_xkgj.bmp", UriKind.Relative));
-                    gjimage.Source = bimg6;
+                    gjimage.Source = new BitmapImage(new Uri(@"\image\06_xkgj.bmp", UriKind.Relative));
                     break;
                 case "scimage":
-                    BitmapImage bimg7 = new BitmapImage(new Uri(@"\image\07_kjsc.bmp", UriKind.Relative));
-                    scimage.Source = bimg7;
+                    scimage.Source = new BitmapImage(new Uri(@"\image\07_kjsc.bmp", UriKind.Relative));
                     break;
                 case "xlimage":
-                    BitmapImage bimg8 = new BitmapImage(new Uri(@"\image\08_kjxl.bmp", UriKind.Relative));
-                    xlimage.Source = bimg8;
+                    xlimage.Source = new BitmapImage(new Uri(@"\image\08_kjxl.bmp", UriKind.Relative));
                     break;
                 case "qhimage":
-                    BitmapImage bimg9 = new BitmapImage(new Uri(@"\image\09_qh.bmp", UriKind.Relative));
-                    qhimage.Source = bimg9;
+                    qhimage.Source = new BitmapImage(new Uri(@"\image\09_qh.bmp", UriKind.Relative));
                     break;
                 case "xtimage":
-                    BitmapImage bimg10 = new BitmapImage(new Uri(@"\image\10_xt.bmp", UriKind.Relative));
-                    xtimage.Source = bimg10;
+                    xtimage.Source = new BitmapImage(new Uri(@"\image\10_xt.bmp", UriKind.Relative));
                     break;
             }
         }
@@ -566,8 +507,8 @@ namespace ClientTools
         private void dtimage_MouseDown(object sender, MouseButtonEventArgs e)
         {
             System.Windows.Input.Mouse.SetCursor(Cursors.Wait);
-            System.Windows.Controls.Image dtimage = sender as System.Windows.Controls.Image;
-            string name = dtimage.Name;
+            System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+            string name = image.Name;
 
             // nmode tells the native window which side the toolbar is on: 1 for the left half, 2
             // for the right. x and y are the toolbar's current position, rounded to whole pixels,

@@ -78,6 +78,6 @@ public class SetWhiteListTests : IDisposable
         kept.getBeforeWhiteList();
         kept.getWhiteList();
         Assert.True(netshFailures() > before);
-        kept.remoreWhiteList();
+        kept.removeWhiteList();
     }
 }

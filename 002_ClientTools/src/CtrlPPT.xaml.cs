@@ -101,10 +101,10 @@ namespace ClientTools
 
         private void prepage_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            // This handler is wired only to Image elements. Any other sender would make tt null
+            // This handler is wired only to Image elements. Any other sender would make image null
             // and throw here.
-            System.Windows.Controls.Image tt = sender as System.Windows.Controls.Image;
-            string name = tt.Name;
+            System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+            string name = image.Name;
             switch (name)
             {
 
@@ -131,8 +131,8 @@ namespace ClientTools
 
         private void prepage_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            System.Windows.Controls.Image tt = sender as System.Windows.Controls.Image;
-            string name = tt.Name;
+            System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+            string name = image.Name;
             switch (name)
             {
 
@@ -163,8 +163,8 @@ namespace ClientTools
         {
             try
             {
-                System.Windows.Controls.Image tt = sender as System.Windows.Controls.Image;
-                string name = tt.Name;
+                System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+                string name = image.Name;
                 // If the pen is active, it is switched off before any key is sent.
                 if (GetPenStatus() == true)
                 {

@@ -154,9 +154,9 @@ namespace ClientTools
                     common.DeleLog();
                     // 6.1 is Windows 7. The whitelist handling runs only there and above, and sw
                     // stays null otherwise, so every sw call is guarded by isHeighVersion.
-                    int Frist = Environment.OSVersion.Version.Major;
-                    int second = Environment.OSVersion.Version.Minor;
-                    if (Frist < 6 || (Frist == 6 && second < 1))
+                    int major = Environment.OSVersion.Version.Major;
+                    int minor = Environment.OSVersion.Version.Minor;
+                    if (major < 6 || (major == 6 && minor < 1))
                     {
                         isHeighVersion = false;
                     }
@@ -942,7 +942,6 @@ namespace ClientTools
                         GetWindowRect(ptrs, out r);
                         if ((r.Right - r.Left >= rects.Width) && (r.Bottom - r.Top >= rects.Height))
                         {
-                            iswindow = false;
                             iswindow = true;
                         }
                     }
@@ -1030,7 +1029,7 @@ namespace ClientTools
                             //清除外网地址
                             if (isHeighVersion)
                             {
-                                sw.remoreWhiteList();
+                                sw.removeWhiteList();
                             }
                         }
                         else if (i_getState > 10000 && i_getState < 20000)

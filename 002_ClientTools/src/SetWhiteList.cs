@@ -70,7 +70,7 @@ namespace ClientTools
             }
         }
 
-        public void remoreWhiteList()
+        public void removeWhiteList()
         {
             try
             {

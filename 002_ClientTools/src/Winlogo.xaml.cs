@@ -92,8 +92,7 @@ namespace ClientTools
                 // Entering cancels any pending revert so the hover image stays.
                 logothread.Abort();
             }
-            BitmapImage logimage = new BitmapImage(new Uri("\\image\\logo_hover.png", UriKind.Relative));
-            this.cliimage.Source = logimage;
+            this.cliimage.Source = new BitmapImage(new Uri("\\image\\logo_hover.png", UriKind.Relative));
         }
         void changeloge()
         {
@@ -102,8 +101,7 @@ namespace ClientTools
             this.Dispatcher.Invoke(new Action(delegate
             {
 
-                BitmapImage logimage = new BitmapImage(new Uri("\\image\\logo_normal.png", UriKind.Relative));
-                this.cliimage.Source = logimage;
+                this.cliimage.Source = new BitmapImage(new Uri("\\image\\logo_normal.png", UriKind.Relative));
 
             }));
         }
